@@ -106,7 +106,7 @@ namespace RibbonTests.Icons
 						}
 						else if ( x == Enumerable.Range( 0, 12 ).Max() &&
 						          !success )
-							( ( ArrangeIcon )d ).IsParentQuickAccess = false;
+							( ( BookmarksIcon )d ).IsParentQuickAccess = false;
 
 					} );
 				}

@@ -105,7 +105,7 @@ namespace RibbonTests.Icons
             }
             catch
             {
-                (d as BrightnessIcon).IsParentQuickAccess = false;
+                (d as ChangePictureIcon).IsParentQuickAccess = false;
             }
             }
         }

@@ -381,7 +381,7 @@ namespace RibbonTests.Icons
 				d.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, new Pen() { Brush = null, Thickness = 0 }, g[4]));//draw circle over top
 
 				d.Children.Add(new GeometryDrawing(null, 
-					(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : Brushes.DodgerBlue).ToPen(dashStart: PenLineCap.Flat, capsEnd: PenLineCap.Square, lineJoin: PenLineJoin.Round, capsStart: PenLineCap.Square), g[5]));//arc path outline
+					(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : Brushes.DodgerBlue).ToPen(dashCap: PenLineCap.Flat, endLineCap: PenLineCap.Square, lineJoin: PenLineJoin.Round, startLineCap: PenLineCap.Square), g[5]));//arc path outline
 					// A fully transparent fill on the outline rectangle keeps the whole square
 					// part of the drawing's bounds, so the DrawingBrush with Stretch.None does not
 					// shrink or shift to the visible parts.

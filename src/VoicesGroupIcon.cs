@@ -243,10 +243,10 @@ namespace RibbonTests.Icons
         {
             get 
             {
-                // Both pens take the same colour; target1 is the thinner dashed variant used for
+                // Both pens take the same colour; target1 is the thinner variant used for
                 // the sound waves.
                 var target = ((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : Brushes.DimGray).ToPen();
-                var target1 = ((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : Brushes.DimGray).ToPen(dashLineWidth: 0.5);
+                var target1 = ((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : Brushes.DimGray).ToPen(thickness: 0.5);
 
                 var draw_group = new DrawingGroup();
 
