@@ -256,16 +256,6 @@ namespace RibbonTests.Icons
                             }, true));
                         }
                         {
-                            //Polyline
-                            fig3.Add(new PolyLineSegment(new List<Point>
-                            {
-                                IconSize == 16 ? new Point(6, 1) : new Point(12, 1),
-                                IconSize == 16 ? new Point(6, 3.5) : new Point(12, 9),
-                                IconSize == 16 ? new Point(6, 6) : new Point (20, 9),
-                                IconSize == 16 ? new Point(8.8, 6) : new Point(20, 11.5),
-                            }, true));
-                        }
-                        {
                             //Arc
                             fig3.Add(new ArcSegment(IconSize == 16 ? new Point(7, 9) : new Point(15, 16.5 ), IconSize == 16 ? new Size(3.5, 3.5) : new Size(5, 5), 0, false,
                         SweepDirection.Counterclockwise, true));

@@ -24,7 +24,8 @@ namespace RibbonTests.Icons
         public static readonly DependencyProperty AlignmentProperty = DependencyProperty.Register("Alignment", typeof(TextAlignment), typeof(RibbonTextAlignment), new FrameworkPropertyMetadata(TextAlignment.Left, FrameworkPropertyMetadataOptions.AffectsRender, OnValueChanged));
 
         /// <summary>
-        /// Used in place of LineFill while IsQuickAccessAbove is true; it defaults to white.
+        /// Used in place of LineFill while IsQuickAccessAbove and IsParentQuickAccess are both
+        /// true; it defaults to white.
         /// </summary>
         public static readonly DependencyProperty QuickAccessFillProperty = DependencyProperty.Register("QuickAccessFill", typeof(Brush), typeof(RibbonTextAlignment), new FrameworkPropertyMetadata(Brushes.White, FrameworkPropertyMetadataOptions.AffectsRender, OnValueChanged));
         /// <summary>
@@ -297,7 +298,7 @@ namespace RibbonTests.Icons
                 // back up the left-hand ends along the same diagonals, so the joins enclose no
                 // area and only the 1-unit-high bars are filled.
                 if (IconSize == 16)
-                    drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
+                    drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
                     {
                         new PathFigure(new Point(1,1),new List<PathSegment>
                         {
@@ -334,7 +335,7 @@ namespace RibbonTests.Icons
                     switch (this.Alignment)
                     {
                         case TextAlignment.Left:
-                            drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
+                            drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
                             {
                                 new PathFigure(new Point(isBlue,5),new List<PathSegment>
                                 {
@@ -372,7 +373,7 @@ namespace RibbonTests.Icons
                             })));
                             break;
                         case TextAlignment.Center:
-                            drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
+                            drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
                             {
                                 new PathFigure(new Point(isBlue,5),new List<PathSegment>
                                 {
@@ -410,7 +411,7 @@ namespace RibbonTests.Icons
                             })));
                             break;
                         case TextAlignment.Right:
-                            drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
+                            drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
                             {
                                 new PathFigure(new Point(isBlue,5),new List<PathSegment>
                                 {
@@ -448,7 +449,7 @@ namespace RibbonTests.Icons
                             })));
                             break;
                         default:
-                            drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
+                            drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
                             {
                                 new PathFigure(new Point(isBlue,5),new List<PathSegment>
                                 {

@@ -611,9 +611,9 @@ namespace RibbonTests.Icons
                         new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? null : LineFill2,
                         (IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : Brushes.DodgerBlue).ToPen(), new PathGeometry(saveAsPath) { FillRule = FillRule.Nonzero }));
 
-                // The lighter inner fills are drawn only while the toolbar is not above the
-                // ribbon. This holds whether or not the icon is in the toolbar.
-                if (!IsQuickAccessAbove)
+                // The lighter inner fills are drawn unless the icon sits in the quick access
+                // toolbar shown above the ribbon.
+                if (!IsQuickAccessAbove || !IsParentQuickAccess)
                 {
                     if (SaveType == SaveType.Save)
                         drawingGroup.Children.Add(

@@ -379,7 +379,7 @@ namespace RibbonTests.Icons {
                         }, true)
                     }),
                     new PathGeometry(new List<PathFigure>() {
-                        new PathFigure((IconSize == 16.0) ? new Point(1, 1) : new Point(2, 4), new List<PathSegment>() {
+                        new PathFigure((IconSize == 16.0) ? new Point(1, 1) : new Point(3, 4), new List<PathSegment>() {
                             new PolyLineSegment(new List<Point>(){
                                 (IconSize == 16.0) ? new Point(15, 1) : new Point(29, 4),
                                 (IconSize == 16.0) ? new Point(15, 4) : new Point(29, 10),

@@ -1660,12 +1660,12 @@ namespace RibbonTests.Icons
 				// size to the shapes alone and shift them.
 				drawing.Children.Add(new GeometryDrawing(ColorExtensions.FromHexToBrush("#00FFFFFF"), emptyPen, new RectangleGeometry(new Rect(0, 0, IconSize, IconSize))));
 				// The indices used below depend on the exact order of the gs.Add calls above: 0–2
-				// delete left, 3–7 delete up, 8–12 delete down, 13–17 the remaining delete
-				// direction, 18–22 insert up or down, 23–27 insert on the horizontal axis. Adding,
+				// delete table, 3–7 delete cell, 8–12 delete column, 13–17 delete row,
+				// 18–22 insert up or down, 23–27 insert on the horizontal axis. Adding,
 				// removing or reordering a shape shifts every later index.
 				if (Delete)
 				{
-					if (TableModifyDirection == ModifyDirection.Left)
+					if (TableModifyState == ModifyState.Table)
                     {
 						// In the quick access silhouette case the inner shape is cut out of the
 						// outer one and drawn in a single brush, so the second fill is skipped
@@ -1677,7 +1677,7 @@ namespace RibbonTests.Icons
                         if(!IsQuickAccessAbove || !IsParentQuickAccess) drawing.Children.Add(new GeometryDrawing(LineFill2, emptyPen, gs[1]));
                         drawing.Children.Add(new GeometryDrawing(null, (IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : Brushes.Red).ToPen(), gs[2]));
                     }
-					else if (TableModifyDirection == ModifyDirection.Up)
+					else if (TableModifyState == ModifyState.Cell)
 					{
 						if (IsQuickAccessAbove && IsParentQuickAccess) gs[3] = new CombinedGeometry(GeometryCombineMode.Exclude, gs[3], gs[4]);
 						drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, emptyPen, gs[3]));
@@ -1686,7 +1686,7 @@ namespace RibbonTests.Icons
 						drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : Brushes.DodgerBlue, emptyPen, gs[6]));
 						drawing.Children.Add(new GeometryDrawing(null, (IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : Brushes.Red).ToPen(), gs[7]));
 					}
-					else if (TableModifyDirection == ModifyDirection.Down)
+					else if (TableModifyState == ModifyState.Column)
 					{
 						if (IsQuickAccessAbove && IsParentQuickAccess) gs[8] = new CombinedGeometry(GeometryCombineMode.Exclude, gs[8], gs[9]);
 						drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, emptyPen, gs[8]));

@@ -425,9 +425,9 @@ namespace RibbonTests.Icons
                             p, 
                             offsetPanes[0]));
 
-                // The cell layer is skipped in flat mode, where the cells are already holes, and
-                // in Table state, where the background alone shows the whole table highlighted.
-                if (!(IsQuickAccessAbove && IsParentQuickAccess) && !(TablePartSelectState == SelectState.Table))
+                // The cell layer is skipped in flat mode, where the cells are already holes; in
+                // Table state the cells are drawn DodgerBlue to show the whole table highlighted.
+                if (!(IsQuickAccessAbove && IsParentQuickAccess))
                     geom.Children.Add(new GeometryDrawing(TablePartSelectState != SelectState.Table ? LineFill2 : Brushes.DodgerBlue, p, panes[1]));
 
                 // Panes 2 and 3 are the selection frame and the highlighted cells; Table state has

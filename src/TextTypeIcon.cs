@@ -370,11 +370,11 @@ namespace RibbonTests.Icons
                 // LineFill.
                 drawingGroup.Children.Add(new GeometryDrawing(this.IsQuickAccessAbove && IsParentQuickAccess ? this.QuickAccessFill : this.LineFill, new Pen(null, 0), geometry));
 
-                // Bold and Shrink add a small blue chevron to the right of the glyph: an
-                // up-pointing chevron for Bold and a down-pointing one for Shrink. The large
+                // Grow and Shrink add a small blue chevron to the right of the glyph: an
+                // up-pointing chevron for Grow and a down-pointing one for Shrink. The large
                 // coordinates are roughly the small ones doubled, for example (11,2) becomes
                 // (20,5).
-                if (this.TextType == TextType.Bold || this.TextType == TextType.Shrink)
+                if (this.TextType == TextType.Grow || this.TextType == TextType.Shrink)
                 {
                     drawingGroup.Children.Add(new GeometryDrawing(this.IsQuickAccessAbove && IsParentQuickAccess ? this.QuickAccessFill : Brushes.DodgerBlue, new Pen(null, 0), new PathGeometry(new List<PathFigure>()
                     {
