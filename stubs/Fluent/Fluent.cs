@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Shapes;
@@ -20,7 +21,8 @@ namespace Fluent
     /// <summary>
     /// Lays its QuickAccessMenuItem children out in one row, above the other children when
     /// ShowQuickAccessToolBarAboveRibbon is true and below them when it is false; the other
-    /// children are stacked at full width.
+    /// children are stacked at full width. Its context menu holds one checkable item that
+    /// switches ShowQuickAccessToolBarAboveRibbon.
     /// </summary>
     public class Ribbon : Panel
     {
@@ -32,6 +34,13 @@ namespace Fluent
         {
             get { return (bool)GetValue(ShowQuickAccessToolBarAboveRibbonProperty); }
             set { SetValue(ShowQuickAccessToolBarAboveRibbonProperty, value); }
+        }
+
+        public Ribbon()
+        {
+            MenuItem showAbove = new MenuItem { Header = "Show Quick Access Toolbar Above the Ribbon", IsCheckable = true };
+            showAbove.SetBinding(MenuItem.IsCheckedProperty, new Binding(nameof(ShowQuickAccessToolBarAboveRibbon)) { Source = this });
+            ContextMenu = new ContextMenu { Items = { showAbove } };
         }
 
         protected override Size MeasureOverride(Size availableSize)
