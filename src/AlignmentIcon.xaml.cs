@@ -36,7 +36,7 @@ namespace RibbonTests.Icons
                 else
                     ((AlignmentIcon)d).VisualLineFill = Brushes.Black;
             }
-            ((AlignmentIcon)d).OnPropertyChanged();
+            ((AlignmentIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         public static readonly DependencyProperty VisualLineFillProperty =
@@ -46,13 +46,13 @@ namespace RibbonTests.Icons
 
         /// <summary>
         /// Shares the ValueChanged3 callback with VisualLineFill, which raises PropertyChanged
-        /// named "ValueChanged3" instead of naming the property that changed.
+        /// with the name of the property that changed.
         /// </summary>
         public static readonly DependencyProperty AlignmentProperty =
             DependencyProperty.Register(nameof(Alignment), typeof(TextAlignment), typeof(AlignmentIcon), new FrameworkPropertyMetadata(default(TextAlignment), FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3));
 
         private static void ValueChanged3(DependencyObject d, DependencyPropertyChangedEventArgs e)
-            => ((AlignmentIcon)d).OnPropertyChanged();
+            => ((AlignmentIcon)d).OnPropertyChanged(e.Property.Name);
 
         public AlignmentIcon()
             => InitializeComponent();

@@ -69,13 +69,12 @@ namespace RibbonTests.Icons
 
 		/// <summary>
 		/// Every registered property shares this callback, so a change to any of them redraws the
-		/// icon and raises PropertyChanged. The event has a null name because the callback is not a
-		/// property setter.
+		/// icon and raises PropertyChanged with the name of the property that changed.
 		/// </summary>
 		private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			( ( BookmarksIcon )d ).InvalidateVisual();
-			( ( BookmarksIcon )d ).OnPropertyChanged();
+			( ( BookmarksIcon )d ).OnPropertyChanged(e.Property.Name);
 		}
 
 		private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -118,7 +117,7 @@ namespace RibbonTests.Icons
 
 			( ( BookmarksIcon )d ).InvalidateVisual();
 
-			( ( BookmarksIcon )d ).OnPropertyChanged();
+			( ( BookmarksIcon )d ).OnPropertyChanged(e.Property.Name);
 		}
 
 		static BookmarksIcon()

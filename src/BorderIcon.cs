@@ -83,16 +83,14 @@ namespace RibbonTests.Icons
 
         /// <summary>
         /// Every registered property shares this callback. It redraws the icon and raises
-        /// PropertyChanged. Because the name is filled in by CallerMemberName here, listeners
-        /// receive "OnValueChanged" as the property name and not the name of the property that
-        /// changed.
+        /// PropertyChanged with the name of the property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var q = (BorderIcon)d;
             q.InvalidateVisual();
 
-            q.OnPropertyChanged();
+            q.OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace RibbonTests.Icons
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as ChangePictureIcon).InvalidateVisual();
-            (d as ChangePictureIcon).OnPropertyChanged();
+            (d as ChangePictureIcon).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

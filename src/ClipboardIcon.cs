@@ -37,12 +37,12 @@ namespace RibbonTests.Icons
 
         /// <summary>
         /// Every registered property shares this callback, so any change repaints the icon and
-        /// raises PropertyChanged with the callback's own name rather than the property's.
+        /// raises PropertyChanged with the name of the property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as ClipboardIcon)?.InvalidateVisual();
-            (d as ClipboardIcon)?.OnPropertyChanged(nameof(OnValueChanged));
+            (d as ClipboardIcon)?.OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace RibbonTests.Icons
             }
 
             (d as ClipboardIcon)?.InvalidateVisual();
-            (d as ClipboardIcon)?.OnPropertyChanged(nameof(OnQuickAccessStateChanged));
+            (d as ClipboardIcon)?.OnPropertyChanged(e.Property.Name);
         }
 
         static ClipboardIcon()

@@ -67,7 +67,7 @@ namespace RibbonTests.Icons
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((CommentsIcon)d).InvalidateVisual();
-            ((CommentsIcon)d).OnPropertyChanged();
+            ((CommentsIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -99,7 +99,7 @@ namespace RibbonTests.Icons
                 }
 
             ((CommentsIcon)d).InvalidateVisual();
-            ((CommentsIcon)d).OnPropertyChanged();
+            ((CommentsIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -38,13 +38,12 @@ namespace RibbonTests.Icons
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Listeners are always told that a property named "OnValueChanged" changed, whichever
-        /// dependency property actually changed.
+        /// Listeners are told the name of the dependency property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((CutIcon)d).InvalidateVisual();
-            ((CutIcon)d).OnPropertyChanged(nameof(OnValueChanged));
+            ((CutIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -35,7 +35,7 @@ namespace RibbonTests.Icons
         static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((DateTimeIcon)d).InvalidateVisual();
-            ((DateTimeIcon)d).OnPropertyChanged("OnValueChanged");
+            ((DateTimeIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -71,7 +71,7 @@ namespace RibbonTests.Icons
                 }
             }
             ((DateTimeIcon)d).InvalidateVisual();
-            ((DateTimeIcon)d).OnPropertyChanged("OnQuickAccessStateChanged");
+            ((DateTimeIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         static DateTimeIcon()

@@ -61,13 +61,13 @@ namespace RibbonTests.Icons
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// The event name passed is the callback's name, not the changed property's, so listeners
-        /// cannot tell which property moved.
+        /// The event name passed is the changed property's, so listeners can tell which property
+        /// moved.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as DeleteCommentIcon).InvalidateVisual();
-            (d as DeleteCommentIcon).OnPropertyChanged("OnValueChanged");
+            (d as DeleteCommentIcon).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace RibbonTests.Icons
             }
 
             (d as DeleteCommentIcon).InvalidateVisual();
-            (d as DeleteCommentIcon).OnPropertyChanged("OnQuickAccessStateChanged");
+            (d as DeleteCommentIcon).OnPropertyChanged(e.Property.Name);
         }
 
         static DeleteCommentIcon()

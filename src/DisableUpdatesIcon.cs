@@ -31,12 +31,12 @@ namespace RibbonTests.Icons
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// The event name passed is the callback's name, not the changed property's.
+        /// The event name passed is the changed property's.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as DisableUpdatesIcon).InvalidateVisual();
-            (d as DisableUpdatesIcon).OnPropertyChanged("OnValueChanged");
+            (d as DisableUpdatesIcon).OnPropertyChanged(e.Property.Name);
         }
 
         static DisableUpdatesIcon()

@@ -128,12 +128,11 @@ namespace RibbonTests.Icons
         private static void OnValueChanged(DependencyObject d,
             DependencyPropertyChangedEventArgs e)
         {
-            // Every registered property redraws the icon; listeners receive the fixed name
-            // "OnValueChanged" rather than the changed property's name, so a handler cannot tell
-            // which property changed.
+            // Every registered property redraws the icon; listeners receive the changed
+            // property's name.
             var icon = (ExportIcon)d;
             icon.InvalidateVisual();
-            icon.OnPropertyChanged("OnValueChanged");
+            icon.OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -195,7 +194,7 @@ namespace RibbonTests.Icons
             // Redraw and notify whether or not the walk ran, so a null new value still refreshes
             // the icon.
             icon.InvalidateVisual();
-            icon.OnPropertyChanged("OnQuickAccessStateChanged");
+            icon.OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>

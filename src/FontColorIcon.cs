@@ -217,12 +217,11 @@ namespace RibbonTests.Icons {
 
         public event PropertyChangedEventHandler PropertyChanged;
         /// <summary>
-        /// Redraws, then raises PropertyChanged. With no caller name passed, the name filled in is
-        /// "OnValueChanged", not the property that changed.
+        /// Redraws, then raises PropertyChanged with the name of the property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             (d as FontColorIcon).InvalidateVisual();
-            (d as FontColorIcon).OnPropertyChanged();
+            (d as FontColorIcon).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>

@@ -28,11 +28,11 @@ namespace RibbonTests.Icons
             );
         public static readonly DependencyProperty IsQuickAccessAboveProperty =
             DependencyProperty.Register("IsQuickAccessAbove", typeof(bool), typeof(FontGroupIcon),
-            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, OnValueChanged)
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3)
             );
         public static readonly DependencyProperty IsParentQuickAccessProperty =
             DependencyProperty.Register("IsParentQuickAccess", typeof(bool), typeof(FontGroupIcon),
-            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, OnValueChanged)
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3)
             );
         public static readonly DependencyProperty IsBoundProperty =
             DependencyProperty.Register("IsBound", typeof(bool), typeof(FontGroupIcon),
@@ -42,42 +42,40 @@ namespace RibbonTests.Icons
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((FontGroupIcon)d).InvalidateVisual();
-            ((FontGroupIcon)d).OnPropertyChanged();
+            ((FontGroupIcon)d).OnPropertyChanged(e.Property.Name);
         }
         private static void ValueChanged2(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            // LineFill must be a SolidColorBrush when it is non-null, because the cast result is
-            // dereferenced for its Color. Only pure white is kept as white. Every other colour,
-            // including near-white, becomes black.
+            // Only a pure white SolidColorBrush is kept as white. Every other brush, including
+            // near-white and gradients, becomes black.
             if (e.NewValue != null)
             {
                 ((FontGroupIcon)d).ClearValue(Shape.FillProperty);
-                if ((e.NewValue as SolidColorBrush).Color == Colors.White)
+                if ((e.NewValue as SolidColorBrush)?.Color == Colors.White)
                     ((FontGroupIcon)d).Fill = Brushes.White;
                 else
                     ((FontGroupIcon)d).Fill = Brushes.Black;
             }
-            ((FontGroupIcon)d).OnPropertyChanged();
+            ((FontGroupIcon)d).OnPropertyChanged(e.Property.Name);
         }
         private static void ValueChanged3(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (e.NewValue != null)
+            if (((FontGroupIcon)d).IsParentQuickAccess)
             {
                 ((FontGroupIcon)d).ClearValue(Shape.FillProperty);
-                // A true value means quick-access mode and takes QuickAccessFill as it is. A false
-                // value falls back to the same white/black rule as LineFill, so LineFill must then
-                // be a non-null SolidColorBrush.
-                if ((bool)e.NewValue)
+                // In the quick access toolbar shown above the ribbon, QuickAccessFill is taken as
+                // it is. Below the ribbon, the same white/black rule as LineFill applies.
+                if (((FontGroupIcon)d).IsQuickAccessAbove)
                     ((FontGroupIcon)d).Fill = ((FontGroupIcon)d).QuickAccessFill;
                 else
                 {
-                    if ((((FontGroupIcon)d).LineFill as SolidColorBrush).Color == Colors.White)
+                    if ((((FontGroupIcon)d).LineFill as SolidColorBrush)?.Color == Colors.White)
                         ((FontGroupIcon)d).Fill = Brushes.White;
                     else
                         ((FontGroupIcon)d).Fill = Brushes.Black;
                 }
             }
-            ((FontGroupIcon)d).OnPropertyChanged();
+            ((FontGroupIcon)d).OnPropertyChanged(e.Property.Name);
         }
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {

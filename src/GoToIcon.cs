@@ -33,7 +33,7 @@ namespace RibbonTests.Icons
     {
         GoToIcon icon = (GoToIcon)d;
         icon.InvalidateVisual();
-        icon.OnPropertyChanged("OnValueChanged");
+        icon.OnPropertyChanged(e.Property.Name);
     }
 
     /// <summary>
@@ -124,7 +124,7 @@ namespace RibbonTests.Icons
             }
         }
         ((GoToIcon)d).InvalidateVisual();
-        ((GoToIcon)d).OnPropertyChanged("OnQuickAccessStateChanged");
+        ((GoToIcon)d).OnPropertyChanged(e.Property.Name);
     }
 
     static GoToIcon()

@@ -52,7 +52,7 @@ namespace RibbonTests.Icons
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((GotoCommentIcon)d).InvalidateVisual();
-            ((GotoCommentIcon)d).OnPropertyChanged();
+            ((GotoCommentIcon)d).OnPropertyChanged(e.Property.Name);
         }
         /// <summary>
         /// The parent walk starts from the visual parent only. Walking past the root passes null to
@@ -93,7 +93,7 @@ namespace RibbonTests.Icons
                 }
             }
             ((GotoCommentIcon)d).InvalidateVisual();
-            ((GotoCommentIcon)d).OnPropertyChanged();
+            ((GotoCommentIcon)d).OnPropertyChanged(e.Property.Name);
         }
         /// <summary>
         /// Keying the default style on this type lets a style written for GotoCommentIcon apply to

@@ -28,7 +28,7 @@ namespace RibbonTests.Icons
     {
         HighlightIcon icon = (HighlightIcon)d;
         icon.InvalidateVisual();
-        icon.OnPropertyChanged("OnValueChanged");
+        icon.OnPropertyChanged(e.Property.Name);
     }
 
     /// <summary>

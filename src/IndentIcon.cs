@@ -235,13 +235,12 @@ namespace RibbonTests.Icons
 
 		/// <summary>
 		/// Every registered property routes here, so any change redraws the icon. PropertyChanged
-		/// is raised with this method's name, not the property's name. Listeners filtering on a
-		/// property name will not match it.
+		/// is raised with the property's name.
 		/// </summary>
 		private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			((IndentIcon) d).InvalidateVisual();
-			((IndentIcon) d).OnPropertyChanged(nameof(OnValueChanged));
+			((IndentIcon) d).OnPropertyChanged(e.Property.Name);
 		}
 
 		private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -280,7 +279,7 @@ namespace RibbonTests.Icons
 			}
 
 			((IndentIcon) d).InvalidateVisual();
-			((IndentIcon) d).OnPropertyChanged(nameof(OnQuickAccessStateChanged));
+			((IndentIcon) d).OnPropertyChanged(e.Property.Name);
 		}
 
 		/// <summary>

@@ -89,13 +89,12 @@ namespace RibbonTests.Icons
 		#region Invalidator
 
 		/// <summary>
-		/// Any property change redraws. PropertyChanged carries this method's name rather than the
-		/// property's.
+		/// Any property change redraws. PropertyChanged carries the property's name.
 		/// </summary>
 		private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			((InsertPagesGroupIcon) d).InvalidateVisual();
-			((InsertPagesGroupIcon) d).OnPropertyChanged(nameof(OnValueChanged));
+			((InsertPagesGroupIcon) d).OnPropertyChanged(e.Property.Name);
 		}
 		static InsertPagesGroupIcon()
 			=> DefaultStyleKeyProperty.OverrideMetadata(typeof(InsertPagesGroupIcon),

@@ -171,7 +171,7 @@ namespace RibbonTests.Icons{
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             (d as LineGlobeIcon).InvalidateVisual();
-            (d as LineGlobeIcon).OnPropertyChanged();
+            (d as LineGlobeIcon).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
@@ -195,7 +195,7 @@ namespace RibbonTests.Icons{
                 }
             }
             (d as LineGlobeIcon).InvalidateVisual();
-            (d as LineGlobeIcon).OnPropertyChanged();
+            (d as LineGlobeIcon).OnPropertyChanged(e.Property.Name);
         }
 
         protected override Geometry DefiningGeometry {

@@ -225,14 +225,13 @@ namespace RibbonTests.Icons
         }
 
         /// <summary>
-        /// Every registered property shares this callback. PropertyChanged is raised with the fixed
-        /// name "OnValueChanged" rather than the changed property's name, so listeners cannot tell
-        /// which value changed.
+        /// Every registered property shares this callback. PropertyChanged is raised with the
+        /// changed property's name.
         /// </summary>
         private static void OnValueChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
         {
             (d as RibbonTests.Icons.LinksIcon).InvalidateVisual();
-            (d as RibbonTests.Icons.LinksIcon).OnPropertyChanged("OnValueChanged");
+            (d as RibbonTests.Icons.LinksIcon).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(System.Windows.DependencyObject d, System.Windows.DependencyPropertyChangedEventArgs e)
@@ -264,7 +263,7 @@ namespace RibbonTests.Icons
                 }
             }
             (d as RibbonTests.Icons.LinksIcon).InvalidateVisual();
-            (d as RibbonTests.Icons.LinksIcon).OnPropertyChanged("OnQuickAccessStateChanged");
+            (d as RibbonTests.Icons.LinksIcon).OnPropertyChanged(e.Property.Name);
         }
 
         protected override Geometry DefiningGeometry

@@ -58,12 +58,12 @@ namespace RibbonTests.Icons
         /// <summary>
         /// Every registered property uses this callback, so any change to a colour, size or
         /// quick-access flag redraws the icon through DefiningGeometry. The PropertyChanged name is
-        /// filled in by CallerMemberName, so it is the name of this callback.
+        /// the name of the property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((MarginsIcon)d).InvalidateVisual();
-            ((MarginsIcon)d).OnPropertyChanged();
+            ((MarginsIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace RibbonTests.Icons
                 }
             }
             ((MarginsIcon)d).InvalidateVisual();
-            ((MarginsIcon)d).OnPropertyChanged();
+            ((MarginsIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
 

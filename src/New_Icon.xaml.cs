@@ -41,13 +41,13 @@ namespace RibbonTests.Icons
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Every registered property redraws the icon and raises PropertyChanged; as the callback
-        /// is static, the raised name is the callback's own name rather than the property's.
+        /// Every registered property redraws the icon and raises PropertyChanged with the
+        /// property's name.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((NewIcon)d).InvalidateVisual();
-            ((NewIcon)d).OnPropertyChanged();
+            ((NewIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace RibbonTests.Icons
                 }
             }
             ((NewIcon)d).InvalidateVisual();
-            ((NewIcon)d).OnPropertyChanged();
+            ((NewIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         static NewIcon()

@@ -39,12 +39,12 @@ namespace RibbonTests.Icons
 
         /// <summary>
         /// Every registered property routes here. Besides redrawing, it raises PropertyChanged with
-        /// the name "OnValueChanged" rather than the name of the property that changed.
+        /// the name of the property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((OpenIcon)d).InvalidateVisual();
-            ((OpenIcon)d).OnPropertyChanged(nameof(OnValueChanged));
+            ((OpenIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -77,7 +77,7 @@ namespace RibbonTests.Icons
                 catch { ((OpenIcon)d).IsParentQuickAccess = false; }
             }
             ((OpenIcon)d).InvalidateVisual();
-            ((OpenIcon)d).OnPropertyChanged(nameof(OnQuickAccessStateChanged));
+            ((OpenIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         static OpenIcon()

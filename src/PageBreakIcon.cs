@@ -162,12 +162,11 @@ namespace RibbonTests.Icons
 		}
 
 		/// <summary>
-		/// The property name raised is that of OnValueChanged itself, since CallerMemberName takes
-		/// the calling method, not the changed property.
+		/// The property name raised is that of the changed property.
 		/// </summary>
 		private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			((PageBreakIcon)d).InvalidateVisual();
-			((PageBreakIcon)d).OnPropertyChanged();
+			((PageBreakIcon)d).OnPropertyChanged(e.Property.Name);
 		}
 		/// <summary>
 		/// Walks the visual tree the same way as the loaded handler, but only through visual
@@ -201,7 +200,7 @@ namespace RibbonTests.Icons
 			}
 
 			((PageBreakIcon)d).InvalidateVisual();
-			((PageBreakIcon)d).OnPropertyChanged();
+			((PageBreakIcon)d).OnPropertyChanged(e.Property.Name);
 		}
 		#endregion //Dependency Properties
 

@@ -166,13 +166,13 @@ namespace RibbonTests.Icons
         }
 
         /// <summary>
-        /// Shared by every dependency property: forces a redraw and raises PropertyChanged with a
-        /// null name, which listeners treat as all properties changed.
+        /// Shared by every dependency property: forces a redraw and raises PropertyChanged with the
+        /// name of the property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as Shape).InvalidateVisual();
-            (d as PageSizeIcon).OnPropertyChanged();
+            (d as PageSizeIcon).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace RibbonTests.Icons
             }
 
             (d as Shape).InvalidateVisual();
-            (d as PageSizeIcon).OnPropertyChanged();
+            (d as PageSizeIcon).OnPropertyChanged(e.Property.Name);
         }
 
         public Brush LineFill { get => (Brush)GetValue(LineFillProperty); set => SetValue(LineFillProperty, value); }

@@ -50,12 +50,12 @@ namespace RibbonTests.Icons
         public PaperIcon() : base() => Stretch = Stretch.None;
 
         /// <summary>
-        /// Redraws and raises PropertyChanged with a null name for any property change.
+        /// Redraws and raises PropertyChanged with the property's name for any property change.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as Shape).InvalidateVisual();
-            (d as PaperIcon).OnPropertyChanged();
+            (d as PaperIcon).OnPropertyChanged(e.Property.Name);
         }
 
         public Brush LineFill { get => (Brush)GetValue(LineFillProperty); set => SetValue(LineFillProperty, value); }

@@ -219,13 +219,12 @@ namespace RibbonTests.Icons
 
         /// <summary>
         /// Shared by every registered property. It redraws the icon and raises PropertyChanged with
-        /// the fixed name "OnValueChanged", not with the name of the property that changed, so
-        /// listeners cannot tell which property changed.
+        /// the name of the property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((PictureTransparencyIcon)d).InvalidateVisual();
-            ((PictureTransparencyIcon)d).OnPropertyChanged("OnValueChanged");
+            ((PictureTransparencyIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -254,7 +253,7 @@ namespace RibbonTests.Icons
                 }
             }
             ((PictureTransparencyIcon)d).InvalidateVisual();
-            ((PictureTransparencyIcon)d).OnPropertyChanged("OnQuickAccessStateChanged");
+            ((PictureTransparencyIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>

@@ -46,8 +46,6 @@ namespace RibbonTests.Icons
         /// </summary>
         protected void OnPropertyChanged([CallerMemberName] string name = null)
         {
-            // Every notification carries the callback's name instead of the changed property's
-            // name. Listeners therefore cannot tell which property changed.
             this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
 
@@ -60,7 +58,7 @@ namespace RibbonTests.Icons
         {
             ((PlaybackSettingsLauncherIcon)d).InvalidateVisual();
 
-            ((PlaybackSettingsLauncherIcon)d).OnPropertyChanged("OnValueChanged");
+            ((PlaybackSettingsLauncherIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -116,7 +114,7 @@ namespace RibbonTests.Icons
 
             ((PlaybackSettingsLauncherIcon)d).InvalidateVisual();
 
-            ((PlaybackSettingsLauncherIcon)d).OnPropertyChanged("OnQuickAccessStateChanged");
+            ((PlaybackSettingsLauncherIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         #endregion

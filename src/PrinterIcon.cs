@@ -30,12 +30,11 @@ namespace RibbonTests.Icons {
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Every property redraws and raises PropertyChanged. Because the name comes from
-        /// CallerMemberName, the event carries this method's name rather than the property's.
+        /// Every property redraws and raises PropertyChanged with the property's name.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             ((PrinterIcon)d).InvalidateVisual();
-            ((PrinterIcon)d).OnPropertyChanged();
+            ((PrinterIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
 
@@ -67,7 +66,7 @@ namespace RibbonTests.Icons {
                 }
             }
             ((PrinterIcon)d).InvalidateVisual();
-            ((PrinterIcon)d).OnPropertyChanged();
+            ((PrinterIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
 

@@ -30,7 +30,7 @@ namespace RibbonTests.Icons
         static ProtectIcon()
         {
             // Every property affects rendering and calls OnValueChanged, which redraws and raises
-            // PropertyChanged with the name OnValueChanged.
+            // PropertyChanged with the property's name.
             LineFillProperty = DependencyProperty.Register("LineFill", typeof (Brush), typeof (ProtectIcon), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, OnValueChanged));
             LineFill2Property = DependencyProperty.Register("LineFill2", typeof (Brush), typeof (ProtectIcon), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, OnValueChanged));
             // 16 selects the small coordinate set; every other value selects the large one.
@@ -154,13 +154,13 @@ namespace RibbonTests.Icons
 
         public event PropertyChangedEventHandler PropertyChanged;
         /// <summary>
-        /// Runs for every registered property. CallerMemberName fills in this method's own name, so
-        /// PropertyChanged never carries the name of the property that changed.
+        /// Runs for every registered property. PropertyChanged carries the name of the property
+        /// that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((ProtectIcon)d).InvalidateVisual();
-            ((ProtectIcon)d).OnPropertyChanged();
+            ((ProtectIcon)d).OnPropertyChanged(e.Property.Name);
         }
         /// <summary>
         /// Same walk as the Loaded handler but along visual parents only, and it keeps climbing
@@ -194,7 +194,7 @@ namespace RibbonTests.Icons
                 }
             }
             ((ProtectIcon)d).InvalidateVisual();
-            ((ProtectIcon)d).OnPropertyChanged();
+            ((ProtectIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         protected override Geometry DefiningGeometry

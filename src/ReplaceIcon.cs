@@ -53,14 +53,14 @@ namespace RibbonTests.Icons
         }
 
         /// <summary>
-        /// Shared change callback: it redraws, and it raises PropertyChanged with the callback's
-        /// own name rather than the name of the property that changed.
+        /// Shared change callback: it redraws, and it raises PropertyChanged with the name of the
+        /// property that changed.
         /// </summary>
         static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var thisObject = d as ReplaceIcon;
             thisObject.InvalidateVisual();
-            thisObject.OnPropertyChanged(nameof(OnValueChanged));
+            thisObject.OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace RibbonTests.Icons
                 }
             }
             thisObject.InvalidateVisual();
-            thisObject.OnPropertyChanged(nameof(OnQuickAccessStateChanged));
+            thisObject.OnPropertyChanged(e.Property.Name);
         }
 
         static ReplaceIcon()

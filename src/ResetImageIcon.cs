@@ -33,7 +33,7 @@ namespace RibbonTests.Icons
 		private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			(d as ResetImageIcon).InvalidateVisual();
-			(d as ResetImageIcon).OnPropertyChanged("OnValueChanged");
+			(d as ResetImageIcon).OnPropertyChanged(e.Property.Name);
 		}
 
 		/// <summary>
@@ -67,7 +67,7 @@ namespace RibbonTests.Icons
 				catch { (d as ResetImageIcon).IsParentQuickAccess = false; }
 			}
 			(d as ResetImageIcon).InvalidateVisual();
-			(d as ResetImageIcon).OnPropertyChanged("OnQuickAccessStateChanged");
+			(d as ResetImageIcon).OnPropertyChanged(e.Property.Name);
 		}
 
 		public ResetImageIcon()

@@ -48,13 +48,12 @@ namespace RibbonTests.Icons
 
         /// <summary>
         /// Every registered property routes here and forces a redraw, so DefiningGeometry rebuilds
-        /// the Fill. Because CallerMemberName is filled in at this call site, the raised
-        /// PropertyChanged name is "OnValueChanged", not the property's name.
+        /// the Fill. The raised PropertyChanged name is the property's name.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((RibbonTextAlignment) d).InvalidateVisual();
-            ((RibbonTextAlignment) d).OnPropertyChanged();
+            ((RibbonTextAlignment) d).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -85,7 +84,7 @@ namespace RibbonTests.Icons
                 }
             }
             ((RibbonTextAlignment) d).InvalidateVisual();
-            ((RibbonTextAlignment) d).OnPropertyChanged();
+            ((RibbonTextAlignment) d).OnPropertyChanged(e.Property.Name);
         }
 
         static RibbonTextAlignment()

@@ -97,13 +97,13 @@ namespace RibbonTests.Icons
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Every registered property redraws through here. The change event reports the name
-        /// "OnValueChanged", not the name of the property that changed.
+        /// Every registered property redraws through here. The change event reports the name of
+        /// the property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((SaveIcon)d).InvalidateVisual();
-            ((SaveIcon)d).OnPropertyChanged(nameof(OnValueChanged));
+            ((SaveIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace RibbonTests.Icons
             }
 
             ((SaveIcon)d).InvalidateVisual();
-            ((SaveIcon)d).OnPropertyChanged(nameof(OnQuickAccessStateChanged));
+            ((SaveIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         static SaveIcon()

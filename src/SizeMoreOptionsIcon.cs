@@ -51,12 +51,12 @@ namespace RibbonTests.Icons
 
         /// <summary>
         /// All visual properties trigger a redraw, and they raise PropertyChanged with the
-        /// handler's name instead of the property's name.
+        /// property's name.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((SizeMoreOptionsIcon)d).InvalidateVisual();
-            ((SizeMoreOptionsIcon)d).OnPropertyChanged(nameof(OnValueChanged));
+            ((SizeMoreOptionsIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -103,7 +103,7 @@ namespace RibbonTests.Icons
             }
 
             ((SizeMoreOptionsIcon) d).InvalidateVisual();
-            ((SizeMoreOptionsIcon) d).OnPropertyChanged(nameof(OnQuickAccessStateChanged));
+            ((SizeMoreOptionsIcon) d).OnPropertyChanged(e.Property.Name);
         }
 
         static SizeMoreOptionsIcon()

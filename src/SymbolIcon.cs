@@ -41,10 +41,10 @@ namespace RibbonTests.Icons
             // meant to be assigned by hand once bound.
             IsQuickAccessAboveProperty = DependencyProperty.Register(nameof(IsQuickAccessAbove), typeof(bool),
                 typeof(SymbolIcon),
-                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, OnValueChanged));
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3));
             IsParentQuickAccessProperty = DependencyProperty.Register(nameof(IsParentQuickAccess), typeof(bool),
                 typeof(SymbolIcon),
-                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, OnValueChanged));
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3));
             // A dependency property used as a once-only flag. After the ribbon binding is made,
             // later Loaded events stop walking the tree.
             IsBoundProperty = DependencyProperty.Register(nameof(IsBound), typeof(bool),
@@ -169,13 +169,12 @@ namespace RibbonTests.Icons
 
         /// <summary>
         /// Every property registered with this callback redraws the icon. It also raises
-        /// PropertyChanged, but with this callback's own name, because CallerMemberName fills it
-        /// in.
+        /// PropertyChanged with the property's name.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((SymbolIcon)d).InvalidateVisual();
-            ((SymbolIcon)d).OnPropertyChanged();
+            ((SymbolIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -210,45 +209,45 @@ namespace RibbonTests.Icons
             }
 
             ((SymbolIcon)d).InvalidateVisual();
-            ((SymbolIcon)d).OnPropertyChanged();
+            ((SymbolIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
-        /// Fill is cleared first so that the local value set next replaces any earlier one. The
-        /// cast assumes LineFill is a SolidColorBrush.
+        /// Fill is cleared first so that the local value set next replaces any earlier one. Only a
+        /// white SolidColorBrush gives white; any other brush gives black.
         /// </summary>
         private static void ValueChanged2(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (e.NewValue != null)
             {
                 ((SymbolIcon)d).ClearValue(FillProperty);
-                if ((e.NewValue as SolidColorBrush).Color == Colors.White)
+                if ((e.NewValue as SolidColorBrush)?.Color == Colors.White)
                     ((SymbolIcon)d).Fill = Brushes.White;
                 else
                     ((SymbolIcon)d).Fill = Brushes.Black;
             }
 
-            ((SymbolIcon)d).OnPropertyChanged();
+            ((SymbolIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         private static void ValueChanged3(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (e.NewValue != null)
+            if (((SymbolIcon)d).IsParentQuickAccess)
             {
 
                 ((SymbolIcon)d).ClearValue(FillProperty);
-                if ((bool)e.NewValue)
+                if (((SymbolIcon)d).IsQuickAccessAbove)
                     ((SymbolIcon)d).Fill = ((SymbolIcon)d).QuickAccessFill;
                 else
                 {
-                    if ((((SymbolIcon)d).LineFill as SolidColorBrush).Color == Colors.White)
+                    if ((((SymbolIcon)d).LineFill as SolidColorBrush)?.Color == Colors.White)
                         ((SymbolIcon)d).Fill = Brushes.White;
                     else
                         ((SymbolIcon)d).Fill = Brushes.Black;
                 }
             }
 
-            ((SymbolIcon)d).OnPropertyChanged();
+            ((SymbolIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         public TextAlignment Alignment

@@ -321,13 +321,12 @@ namespace RibbonTests.Icons
 
         /// <summary>
         /// Every property registered with this callback redraws the icon. It also raises
-        /// PropertyChanged, but with this callback's own name, because CallerMemberName fills it
-        /// in.
+        /// PropertyChanged with the property's name.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((TableAutoFitIcon)d).InvalidateVisual();
-            ((TableAutoFitIcon)d).OnPropertyChanged();
+            ((TableAutoFitIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -362,7 +361,7 @@ namespace RibbonTests.Icons
             }
 
             ((TableAutoFitIcon)d).InvalidateVisual();
-            ((TableAutoFitIcon)d).OnPropertyChanged();
+            ((TableAutoFitIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         public static readonly DependencyProperty LineFillProperty;

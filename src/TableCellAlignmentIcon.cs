@@ -94,7 +94,7 @@ namespace RibbonTests.Icons
 		private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			((TableCellAlignmentIcon)d).InvalidateVisual();
-			((TableCellAlignmentIcon)d).OnPropertyChanged();
+			((TableCellAlignmentIcon)d).OnPropertyChanged(e.Property.Name);
 		}
 
 		/// <summary>
@@ -141,7 +141,7 @@ namespace RibbonTests.Icons
 			}
 
 			((TableCellAlignmentIcon)d).InvalidateVisual();
-			((TableCellAlignmentIcon)d).OnPropertyChanged();
+			((TableCellAlignmentIcon)d).OnPropertyChanged(e.Property.Name);
 		}
 		#endregion
 

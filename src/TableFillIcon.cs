@@ -58,12 +58,12 @@ public class TableFillIcon : Shape, System.ComponentModel.INotifyPropertyChanged
 
 	/// <summary>
 	/// Every registered property uses this handler, so any change redraws the icon and raises
-	/// PropertyChanged with the name "OnValueChanged", as filled in by CallerMemberName.
+	/// PropertyChanged with the name of the property that changed.
 	/// </summary>
 	private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 	{
 		((TableFillIcon)d).InvalidateVisual();
-		((TableFillIcon)d).OnPropertyChanged();
+		((TableFillIcon)d).OnPropertyChanged(e.Property.Name);
 	}
 
 	/// <summary>
@@ -104,7 +104,7 @@ public class TableFillIcon : Shape, System.ComponentModel.INotifyPropertyChanged
 		}
 
 		((TableFillIcon)d).InvalidateVisual();
-		((TableFillIcon)d).OnPropertyChanged();
+		((TableFillIcon)d).OnPropertyChanged(e.Property.Name);
 	}
 
 	static TableFillIcon()

@@ -115,13 +115,12 @@ namespace RibbonTests.Icons {
 
         /// <summary>
         /// Shared change handler for every registered property. It repaints and raises
-        /// PropertyChanged, but the event name is always "OnValueChanged" because CallerMemberName
-        /// takes the caller, not the property.
+        /// PropertyChanged with the name of the property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             var clipIcon = (TableMergeSplitIcon)d;
             clipIcon.InvalidateVisual();
-            clipIcon.OnPropertyChanged();
+            clipIcon.OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -161,7 +160,7 @@ namespace RibbonTests.Icons {
                 }
             }
             icon.InvalidateVisual();
-            icon.OnPropertyChanged();
+            icon.OnPropertyChanged(e.Property.Name);
         }
 
         static TableMergeSplitIcon() {

@@ -47,13 +47,13 @@ namespace RibbonTests.Icons
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		/// <summary>
-		/// The event is raised with the handler's name rather than the property's name, so
-		/// listeners cannot tell from the event which property changed.
+		/// The event is raised with the property's name, so listeners can tell from the event
+		/// which property changed.
 		/// </summary>
 		private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			((TableModifyIcon)d).InvalidateVisual();
-			((TableModifyIcon)d).OnPropertyChanged(nameof(OnValueChanged));
+			((TableModifyIcon)d).OnPropertyChanged(e.Property.Name);
 		}
 
 		/// <summary>
@@ -94,7 +94,7 @@ namespace RibbonTests.Icons
 				}
 			}
 			((TableModifyIcon)d).InvalidateVisual();
-			((TableModifyIcon)d).OnPropertyChanged(nameof(OnQuickAccessStateChanged));
+			((TableModifyIcon)d).OnPropertyChanged(e.Property.Name);
 		}
 
 		/// <summary>

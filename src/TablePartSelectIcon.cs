@@ -91,13 +91,13 @@ namespace RibbonTests.Icons
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Every property here redraws on change; OnPropertyChanged has no caller name at this
-        /// point, so it is raised with the name OnValueChanged.
+        /// Every property here redraws on change; PropertyChanged is raised with the name of the
+        /// property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as TablePartSelectIcon).InvalidateVisual();
-            (d as TablePartSelectIcon).OnPropertyChanged();
+            (d as TablePartSelectIcon).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace RibbonTests.Icons
             }
 
             (d as TablePartSelectIcon).InvalidateVisual();
-            (d as TablePartSelectIcon).OnPropertyChanged();
+            (d as TablePartSelectIcon).OnPropertyChanged(e.Property.Name);
         }
 
         static TablePartSelectIcon()

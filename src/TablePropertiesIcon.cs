@@ -60,7 +60,7 @@ namespace RibbonTests.Icons
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((TablePropertiesIcon)d).InvalidateVisual();
-            ((TablePropertiesIcon)d).OnPropertyChanged();
+            ((TablePropertiesIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace RibbonTests.Icons
                 }
             }
             ((TablePropertiesIcon)d).InvalidateVisual();
-            ((TablePropertiesIcon)d).OnPropertyChanged();
+            ((TablePropertiesIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>

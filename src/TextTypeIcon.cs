@@ -16,8 +16,8 @@ namespace RibbonTests.Icons
 {
     /// <summary>
     /// Shape that draws one text-formatting glyph into its own Fill brush. The drawing is rebuilt
-    /// whenever a registered property changes. It raises PropertyChanged with the caller's name, so
-    /// callbacks report "OnValueChanged" rather than the property that changed.
+    /// whenever a registered property changes. It raises PropertyChanged with the name of the
+    /// property that changed.
     /// </summary>
     public class TextTypeIcon : Shape, INotifyPropertyChanged
     {
@@ -47,7 +47,7 @@ namespace RibbonTests.Icons
         {
             TextTypeIcon textTypeIcon = (TextTypeIcon)d;
             textTypeIcon.InvalidateVisual();
-            textTypeIcon.OnPropertyChanged();
+            textTypeIcon.OnPropertyChanged(e.Property.Name);
         }
 
         private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -85,7 +85,7 @@ namespace RibbonTests.Icons
             }
             
             ((TextTypeIcon)d).InvalidateVisual();
-            ((TextTypeIcon)d).OnPropertyChanged();
+            ((TextTypeIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         // Constructor

@@ -38,7 +38,7 @@ namespace RibbonTests.Icons
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((UpdateNowIcon)d).InvalidateVisual();
-            ((UpdateNowIcon)d).OnPropertyChanged();
+            ((UpdateNowIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         static UpdateNowIcon()

@@ -50,7 +50,7 @@ namespace RibbonTests.Icons
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((VoicesGroupIcon)d).InvalidateVisual();
-            ((VoicesGroupIcon)d).OnPropertyChanged();
+            ((VoicesGroupIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace RibbonTests.Icons
             }
 
             ((VoicesGroupIcon)d).InvalidateVisual();
-            ((VoicesGroupIcon)d).OnPropertyChanged();
+            ((VoicesGroupIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
         static VoicesGroupIcon()

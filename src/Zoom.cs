@@ -81,7 +81,7 @@ namespace RibbonTests.Icons
       private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
       {
          (d as Zoom).InvalidateVisual();
-         (d as Zoom).OnPropertyChanged(nameof(OnValueChanged));
+         (d as Zoom).OnPropertyChanged(e.Property.Name);
       }
 
       /// <summary>
@@ -133,13 +133,12 @@ namespace RibbonTests.Icons
          }
 
          (d as Zoom).InvalidateVisual();
-         (d as Zoom).OnPropertyChanged(nameof(ValueChanged));
+         (d as Zoom).OnPropertyChanged(e.Property.Name);
       }
 
       public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
       /// <summary>
-      /// Listeners receive the name of the handler that fired, not the name of the changed
-      /// property.
+      /// Listeners receive the name of the changed property.
       /// </summary>
       protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null)
       {
@@ -439,7 +438,7 @@ namespace RibbonTests.Icons
          }
 
          (d as Zoom).InvalidateVisual();
-         (d as Zoom).OnPropertyChanged(nameof(OnQuickAccessStateChanged));
+         (d as Zoom).OnPropertyChanged(e.Property.Name);
       }    
    }
 }

@@ -52,8 +52,7 @@ namespace RibbonTests.Icons
         }
 
         /// <summary>
-        /// The static callbacks below pass their own method names, so listeners receive
-        /// "ValueChanged", "ValueChanged2" or "ValueChanged3" rather than a property name.
+        /// The static callbacks below pass the name of the property that changed.
         /// </summary>
         protected void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string name = null)
         {
@@ -73,12 +72,12 @@ namespace RibbonTests.Icons
                 (d as ZoomIcon).ClearValue(VisualLineBrushProperty);
                 // Color equality compares all four channels, so only #FF000000 counts; for
                 // example, #FF101010 gives white.
-                if ((e.NewValue as SolidColorBrush).Color == Colors.Black)
+                if ((e.NewValue as SolidColorBrush)?.Color == Colors.Black)
                     (d as ZoomIcon).VisualLineBrush = Brushes.Black;
                 else
                     (d as ZoomIcon).VisualLineBrush = Brushes.White;
             }
-            (d as ZoomIcon).OnPropertyChanged("ValueChanged");
+            (d as ZoomIcon).OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -91,12 +90,12 @@ namespace RibbonTests.Icons
             {
                 (d as ZoomIcon).ClearValue(VisualLineFillProperty);
                 // Only #FFFFFFFF counts as white; for example, #FFFEFEFE gives black.
-                if ((e.NewValue as SolidColorBrush).Color == Colors.White)
+                if ((e.NewValue as SolidColorBrush)?.Color == Colors.White)
                     (d as ZoomIcon).VisualLineFill = Brushes.White;
                 else
                     (d as ZoomIcon).VisualLineFill = Brushes.Black;
             }
-            (d as ZoomIcon).OnPropertyChanged("ValueChanged2");
+            (d as ZoomIcon).OnPropertyChanged(e.Property.Name);
 
         }
         /// <summary>
@@ -105,7 +104,7 @@ namespace RibbonTests.Icons
         /// </summary>
         private static void ValueChanged3(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as ZoomIcon).OnPropertyChanged("ValueChanged3");
+            (d as ZoomIcon).OnPropertyChanged(e.Property.Name);
         }
 
         public Brush LineBrush
