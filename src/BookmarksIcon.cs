@@ -305,7 +305,7 @@ namespace RibbonTests.Icons
 
 				// The first render creates the DrawingBrush; later renders reuse it and only swap
 				// its drawing, so the brush stays the same object.
-				if (this.Fill == null)
+				if (!(this.Fill is DrawingBrush) || this.Fill.IsFrozen)
 				{
 					this.SetValue(FillProperty, new DrawingBrush
 					{
@@ -320,8 +320,8 @@ namespace RibbonTests.Icons
 				}
 				else
 				{
-					// This cast assumes Fill holds a DrawingBrush. A Fill of any other brush type
-					// set from outside would throw here during rendering.
+					// Fill holds an unfrozen DrawingBrush here; a Fill of any other brush type, or
+					// a frozen one, was replaced by a new DrawingBrush above.
 					var data = ( DrawingBrush )this.GetValue(FillProperty);
 					data.Drawing = databookmarkBackground;
 					this.SetValue(FillProperty, data);

@@ -741,7 +741,7 @@ namespace RibbonTests.Icons
                 // The first render creates the brush with Stretch.None, so the drawing is painted
                 // at its own coordinates and is not scaled to the shape.
                 DrawingBrush img = null;
-                if (Fill is null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     img = new DrawingBrush
                     {
                         Drawing = GeometryGroup,
@@ -749,9 +749,9 @@ namespace RibbonTests.Icons
                     };
                 else
                 {
-                    // When Fill is already set it has to be a DrawingBrush, because the cast
-                    // throws for any other brush type. The existing brush is reused and only its
-                    // Drawing is swapped, so any other settings on that brush stay as they are.
+                    // An unfrozen DrawingBrush already in Fill is reused and only its Drawing is
+                    // swapped, so any other settings on that brush stay as they are. Any other
+                    // Fill, or a frozen one, gets a new brush above.
                     img = (DrawingBrush)GetValue(FillProperty);
                     img.Drawing = GeometryGroup;
                 }

@@ -346,7 +346,7 @@ namespace RibbonTests.Icons
                 // Reading DefiningGeometry has a side effect: it rebuilds the drawing and stores
                 // it in Fill. The shape then paints the square returned below with that brush.
                 DrawingBrush drawingBrush = null;
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     drawingBrush = new DrawingBrush { Drawing = drawingGroup, Stretch = Stretch.None };
                 else
                 {

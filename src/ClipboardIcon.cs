@@ -312,10 +312,9 @@ namespace RibbonTests.Icons
                     // does not vanish against a light background.
                     dGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? null : "#FFf8db8f".FromHexToBrush(), p, new PathGeometry(f2))); dGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : color == Colors.White ? Brushes.DarkGray : LineFill, p, new PathGeometry(l))); dGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? null : LineFill2, p, new PathGeometry(d)));
 
-                    // A null Fill gets a new DrawingBrush; otherwise the existing Fill is cast to
-                    // DrawingBrush, so a Fill of any other brush type throws and is swallowed
-                    // below, leaving the old look.
-                    if (Fill == null) SetValue(FillProperty, new DrawingBrush { Drawing = dGroup, Stretch = Stretch.None });
+                    // A Fill that is not an unfrozen DrawingBrush, null among them, gets a new
+                    // DrawingBrush; otherwise the existing brush gets the new drawing.
+                    if (!(Fill is DrawingBrush) || Fill.IsFrozen) SetValue(FillProperty, new DrawingBrush { Drawing = dGroup, Stretch = Stretch.None });
                     else
                     {
                         var drawingBrush = (DrawingBrush)GetValue(FillProperty);

@@ -300,7 +300,7 @@ namespace RibbonTests.Icons
                 // The picture reaches the screen through the Fill brush, not through the returned
                 // geometry.
                 DrawingBrush db = null;
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     db = new DrawingBrush
                     {
                         Drawing = svg,
@@ -308,8 +308,8 @@ namespace RibbonTests.Icons
                     };
                 else
                 {
-                    // An existing Fill is expected to be a DrawingBrush. Its Drawing is replaced
-                    // in place, so the brush object stays the same.
+                    // An existing unfrozen DrawingBrush in Fill has its Drawing replaced in place,
+                    // so the brush object stays the same.
                     db = (DrawingBrush)GetValue(Shape.FillProperty);
                     db.Drawing = svg;
                 }

@@ -256,12 +256,12 @@ namespace RibbonTests.Icons
                 }));
                 // The Fill brush is created here on first use. After that, its Drawing is replaced
                 // on each geometry request, so Fill always shows the latest colours and size.
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     SetValue(FillProperty, new DrawingBrush() { Drawing = results, Stretch = Stretch.None });
                 else
                 {
-                    // This cast expects Fill to still be the DrawingBrush created above. A Fill
-                    // brush of another type set from outside would throw here.
+                    // Fill is an unfrozen DrawingBrush here; a Fill brush of another type, or a
+                    // frozen one, got a new DrawingBrush above.
                     DrawingBrush brush = (DrawingBrush)GetValue(FillProperty);
                     brush.Drawing = results;
                     SetValue(FillProperty, brush);

@@ -257,11 +257,11 @@ namespace RibbonTests.Icons
                 // The visible picture is carried by Fill as a DrawingBrush rebuilt on every
                 // geometry request. The returned rectangle only defines the IconSize by IconSize
                 // area that Fill paints.
-                if (Fill == null) this.SetValue(Shape.FillProperty, new DrawingBrush { Drawing = drawingGroup, Stretch = Stretch.None });
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen) this.SetValue(Shape.FillProperty, new DrawingBrush { Drawing = drawingGroup, Stretch = Stretch.None });
                 else
                 {
-                    // Once Fill is set, this cast assumes it still holds the DrawingBrush set
-                    // here. Its drawing is swapped in place and the same brush is stored back.
+                    // Fill holds an unfrozen DrawingBrush here. Its drawing is swapped in place
+                    // and the same brush is stored back.
                     var drawingBrush = this.GetValue(Shape.FillProperty) as DrawingBrush;
                     drawingBrush.Drawing = drawingGroup;
                     this.SetValue(Shape.FillProperty, drawingBrush);

@@ -307,9 +307,9 @@ namespace RibbonTests.Icons
                 drawingGroup.Children.Add(new GeometryDrawing(null, (IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : Brushes.Red).ToPen(PenLineCap.Flat, null, PenLineCap.Flat, PenLineJoin.Round, null, PenLineCap.Flat), groupOfGeos[2]));
 
                 DrawingBrush drawingBrush = null;
-                // The first call creates the brush; later calls reuse the existing Fill, which
-                // must already be a DrawingBrush or the cast fails.
-                if (Fill is null) { drawingBrush = new DrawingBrush() { Drawing = drawingGroup, Stretch = Stretch.None }; }
+                // The first call creates the brush; later calls reuse the existing Fill while it
+                // is an unfrozen DrawingBrush, and replace any other Fill with a new one.
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen) { drawingBrush = new DrawingBrush() { Drawing = drawingGroup, Stretch = Stretch.None }; }
                 else { drawingBrush = (DrawingBrush)GetValue(DeleteCommentIcon.FillProperty); drawingBrush.Drawing = drawingGroup; }
 
                 // Setting Fill here, inside the geometry getter, feeds the drawing into Shape's

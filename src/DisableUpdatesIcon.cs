@@ -195,10 +195,10 @@ namespace RibbonTests.Icons
                 })));
 
 
-                // The first call creates the brush; later calls reuse the existing Fill, which
-                // must already be a DrawingBrush or the cast fails.
+                // The first call creates the brush; later calls reuse the existing Fill while it
+                // is an unfrozen DrawingBrush, and replace any other Fill with a new one.
                 DrawingBrush drawingBrush = null;
-                if (Fill is null) { drawingBrush = new DrawingBrush() { Drawing = drawingGroup, Stretch = Stretch.None }; }
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen) { drawingBrush = new DrawingBrush() { Drawing = drawingGroup, Stretch = Stretch.None }; }
                 else { drawingBrush = (DrawingBrush)GetValue(DisableUpdatesIcon.FillProperty); drawingBrush.Drawing = drawingGroup; }
 
                 // Setting Fill from inside the geometry getter is what puts the drawing on screen.

@@ -513,11 +513,10 @@ namespace RibbonTests.Icons
                                 0d, false, SweepDirection.Clockwise, true)
                         }, false)
                 })));
-                // With no Fill yet a new brush is made; otherwise the existing Fill is cast to
-                // DrawingBrush, so a Fill of any other brush type set from outside throws an
-                // InvalidCastException here.
+                // A new brush is made when Fill is not an unfrozen DrawingBrush, null or set
+                // from outside among them; otherwise the existing brush is reused.
                 DrawingBrush drawingBrush = null;
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     drawingBrush = new DrawingBrush
                     {
                         Drawing = drawingGroup,

@@ -169,10 +169,10 @@ namespace RibbonTests.Icons {
                 drawingGroup.Children.Add(new GeometryDrawing("#00FFFFFF".FromHexToBrush(1), p, geometry[3]));
                 {
                     DrawingBrush d;
-                    // The first read creates the brush. Later reads cast the existing Fill to
-                    // DrawingBrush, so any other Fill brush set from outside throws
-                    // InvalidCastException.
-                    if (Fill == null) {
+                    // The first read creates the brush. Later reads reuse the existing Fill while
+                    // it is an unfrozen DrawingBrush; any other Fill brush set from outside is
+                    // replaced by a new one.
+                    if (!(Fill is DrawingBrush) || Fill.IsFrozen) {
                         d = new DrawingBrush() {
                             Drawing = FlipState == Orientation.Horizontal ? drawingGroup : new DrawingGroup() { Transform = new RotateTransform(90, 9, 9), Children = new DrawingCollection() { drawingGroup } },
                             // Dont change

@@ -169,9 +169,9 @@ namespace RibbonTests.Icons {
                     text.BuildGeometry(IconSize == 16 ? new Point(3.45, -4.4) : new Point(6.9, -8.91))));
                 }
                 DrawingBrush defaultBrush = null;
-                // The first read creates the brush. Later reads cast the existing Fill, so any
-                // non-DrawingBrush Fill set from outside throws InvalidCastException.
-                if (Fill == null) defaultBrush = new DrawingBrush() {
+                // The first read creates the brush. Later reads reuse the existing Fill while it
+                // is an unfrozen DrawingBrush; any other Fill set from outside is replaced.
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen) defaultBrush = new DrawingBrush() {
                     Drawing = drawingGroup,
                     // Dont change
                     Stretch = Stretch.None

@@ -345,7 +345,7 @@ namespace RibbonTests.Icons
                 })));
 
 
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     SetValue(Shape.FillProperty, new DrawingBrush
                     {
                         Drawing = group,
@@ -353,8 +353,7 @@ namespace RibbonTests.Icons
                     });
                 else
                 {
-                    // Reuses the existing DrawingBrush so only its Drawing changes; this assumes
-                    // any Fill already set is a DrawingBrush.
+                    // Reuses the existing unfrozen DrawingBrush so only its Drawing changes.
                     var brush = GetValue(Shape.FillProperty) as DrawingBrush;
                     brush.Drawing = group;
                     SetValue(Shape.FillProperty, brush);

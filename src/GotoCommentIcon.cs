@@ -271,10 +271,10 @@ namespace RibbonTests.Icons
 
 
                 DrawingBrush drawingBrush = null;
-                // When Fill is null, a fresh DrawingBrush is made. Otherwise the existing Fill is
-                // reused and must be a DrawingBrush, or the cast throws. Stretch.None keeps the
-                // drawing at its own coordinates inside the square.
-                if (Fill == null)
+                // When Fill is not an unfrozen DrawingBrush, null among them, a fresh
+                // DrawingBrush is made. Otherwise the existing Fill is reused. Stretch.None keeps
+                // the drawing at its own coordinates inside the square.
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     drawingBrush = new DrawingBrush()
                     {
                         Drawing = drawingGroup,

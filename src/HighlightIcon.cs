@@ -457,7 +457,7 @@ namespace RibbonTests.Icons
                 }
 
                 DrawingBrush brush = null;
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     brush = (new DrawingBrush
                     {
                         Drawing = group,
@@ -465,7 +465,7 @@ namespace RibbonTests.Icons
                     });
                 else
                 {
-                    // The hard cast throws if Fill was set to any other brush type.
+                    // Fill is an unfrozen DrawingBrush here; any other brush type got a new one.
                     brush = (DrawingBrush)GetValue(Shape.FillProperty);
                     brush.Drawing = group;
                 }

@@ -579,9 +579,9 @@ namespace RibbonTests.Icons
 				);
 				DrawingBrush drawingBrush = null;
 				// On the first pass Fill is null and a new brush is made. Later passes reuse the
-				// brush already in Fill and swap only its Drawing. This path expects any Fill set
-				// from outside to be a DrawingBrush.
-				if (Fill == null) drawingBrush = new DrawingBrush() { Drawing = drawingGroup, Stretch = Stretch.Uniform };
+				// brush already in Fill and swap only its Drawing. A Fill set from outside that is
+				// not an unfrozen DrawingBrush is replaced by a new brush.
+				if (!(Fill is DrawingBrush) || Fill.IsFrozen) drawingBrush = new DrawingBrush() { Drawing = drawingGroup, Stretch = Stretch.Uniform };
 				else
 				{ drawingBrush = (DrawingBrush)GetValue(FillProperty); drawingBrush.Drawing = drawingGroup; }
 				// Writing Fill from inside the geometry getter relies on Fill's own AffectsRender

@@ -257,8 +257,9 @@ namespace RibbonTests.Icons
 				drawingGroup.Children.Add(drawingGroup0_0);
 				DrawingBrush drawingBrush = null;
 				// First call creates the brush. Later calls reuse the one in Fill and replace only
-				// its Drawing, so any Fill set from outside must be a DrawingBrush.
-				if (Fill == null) drawingBrush = new DrawingBrush() { Drawing = drawingGroup, Stretch = Stretch.Uniform };
+				// its Drawing; a Fill set from outside that is not an unfrozen DrawingBrush gets a
+				// new brush.
+				if (!(Fill is DrawingBrush) || Fill.IsFrozen) drawingBrush = new DrawingBrush() { Drawing = drawingGroup, Stretch = Stretch.Uniform };
 				else
 				{ drawingBrush = (DrawingBrush)GetValue(FillProperty); drawingBrush.Drawing = drawingGroup; }
 				SetValue(FillProperty, drawingBrush);

@@ -226,13 +226,13 @@ namespace RibbonTests.Icons{
                 // The visible picture is a DrawingBrush placed in Fill; the shape's own geometry
                 // is only the square below. Every geometry read rebuilds the drawing, so colour
                 // and flag changes show up on the next render.
-                if (Fill == null) SetValue(Shape.FillProperty, new DrawingBrush() {
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen) SetValue(Shape.FillProperty, new DrawingBrush() {
                     Drawing = dr,
                     Stretch = Stretch.Uniform
                 });
                 else {
-                    // If Fill has already been set, it must be a DrawingBrush; any other brush
-                    // assigned from outside makes this cast throw.
+                    // Fill is an unfrozen DrawingBrush here; any other brush assigned from outside
+                    // was replaced by a new one above.
                     var brush = (DrawingBrush)GetValue(Shape.FillProperty);
                     brush.Drawing = dr;
                     SetValue(Shape.FillProperty, brush);

@@ -337,7 +337,7 @@ namespace RibbonTests.Icons
                 // The links are not the shape's geometry. They are painted through Fill as a
                 // DrawingBrush, and the getter refreshes that brush each time the geometry is
                 // read.
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     this.SetValue(System.Windows.Shapes.Shape.FillProperty,
                         new System.Windows.Media.DrawingBrush()
                         {
@@ -346,9 +346,8 @@ namespace RibbonTests.Icons
                         });
                 else
                 {
-                    // A non-null Fill is cast to DrawingBrush, so Fill must never be set to any
-                    // other brush type. The existing brush is reused, and only its Drawing is
-                    // replaced.
+                    // Fill is an unfrozen DrawingBrush here; any other Fill got a new brush above.
+                    // The existing brush is reused, and only its Drawing is replaced.
                     DrawingBrush d = (DrawingBrush)this.GetValue(System.Windows.Shapes.Shape.FillProperty);
                     d.Drawing = linkGeometry;
                     this.SetValue(System.Windows.Shapes.Shape.FillProperty, d);

@@ -339,11 +339,11 @@ namespace RibbonTests.Icons
                 drawingGroup.Children.Add(new GeometryDrawing(
                     IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : System.Windows.Media.Brushes.DodgerBlue, pen, z[3]));
 
-                // A Fill that is already set must be a DrawingBrush. Any other brush makes the
-                // cast throw. Reusing it keeps any properties set on the existing brush and
-                // replaces only its drawing.
+                // A Fill that is already an unfrozen DrawingBrush is reused; any other Fill is
+                // replaced by a new brush. Reusing it keeps any properties set on the existing
+                // brush and replaces only its drawing.
                 DrawingBrush drawingBrush = null;
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     drawingBrush = new DrawingBrush { Drawing = drawingGroup, Stretch = Stretch.Uniform };
                 else
                 {

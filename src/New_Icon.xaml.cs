@@ -347,9 +347,9 @@ namespace RibbonTests.Icons
                 if (Orientation == Orientation.Horizontal)
                     group.Transform = new RotateTransform(90, IconSize / 2, IconSize / 2);
 
-                // When Fill is already set it is cast to DrawingBrush, so assigning any other
-                // brush type to Fill makes this getter throw an InvalidCastException.
-                if (Fill == null)
+                // When Fill is already an unfrozen DrawingBrush it is reused; any other brush
+                // type assigned to Fill is replaced by a new DrawingBrush.
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     SetValue(FillProperty, new DrawingBrush() { Drawing = group, Stretch = Stretch.None });
                 else
                 {

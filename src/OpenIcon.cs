@@ -223,7 +223,7 @@ namespace RibbonTests.Icons
                 // The getter writes the drawing into Fill on every evaluation. The first time it
                 // creates a DrawingBrush. After that it reuses the existing brush and only swaps
                 // in the new drawing.
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     SetValue(Shape.FillProperty, new DrawingBrush() { Drawing = g, Stretch = Stretch.None });
                 else
                 {

@@ -318,10 +318,9 @@ namespace RibbonTests.Icons
 					);
 
 					// The drawn icon is painted through Fill as a DrawingBrush and the returned
-					// geometry is only a square; any Fill set from outside that is not a
-					// DrawingBrush makes the cast below throw, which the empty catch swallows,
-					// leaving the old drawing in place.
-					if (Fill == null) SetValue(FillProperty, new DrawingBrush {Drawing = drawingGroup, Stretch = Stretch.None });
+					// geometry is only a square; any Fill set from outside that is not an
+					// unfrozen DrawingBrush is replaced by a new one.
+					if (!(Fill is DrawingBrush) || Fill.IsFrozen) SetValue(FillProperty, new DrawingBrush {Drawing = drawingGroup, Stretch = Stretch.None });
 					else {
 						DrawingBrush db = (DrawingBrush)GetValue(FillProperty);
 						db.Drawing = drawingGroup;

@@ -341,9 +341,9 @@ namespace RibbonTests.Icons
                 )));
 
                 DrawingBrush drawingBrush = null;
-                // Reuses an existing brush so the Fill instance stays the same. The cast assumes
-                // any Fill already set is a DrawingBrush; another brush type throws here.
-                if (Fill == null)
+                // Reuses an existing unfrozen DrawingBrush so the Fill instance stays the same;
+                // another brush type, or a frozen one, is replaced by a new brush.
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                 {
                     drawingBrush = new DrawingBrush()
                     {

@@ -173,9 +173,9 @@ namespace RibbonTests.Icons
                 if (Orientation == Orientation.Horizontal) g.Transform = new RotateTransform(90, IconSize / 2, IconSize / 2);
 
                 DrawingBrush drawingBrush = null;
-                // Reuses the existing brush so Fill keeps the same instance; a Fill that is not a
-                // DrawingBrush throws at the cast.
-                if (Fill == null)
+                // Reuses the existing brush so Fill keeps the same instance; a Fill that is not an
+                // unfrozen DrawingBrush is replaced by a new one.
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                 {
                     drawingBrush = new DrawingBrush()
                     {

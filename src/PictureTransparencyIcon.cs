@@ -351,10 +351,10 @@ namespace RibbonTests.Icons
                 
 
                 DrawingBrush _brush = null;
-                // An existing Fill is reused and cast to DrawingBrush, with only its Drawing
+                // An existing unfrozen DrawingBrush in Fill is reused, with only its Drawing
                 // replaced. Otherwise a new brush is created, also with no stretch, so the drawing
                 // keeps its coordinates at 1:1.
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                 {
                     _brush = new DrawingBrush() { Drawing = _group, Stretch = System.Windows.Media.Stretch.None };
                 }

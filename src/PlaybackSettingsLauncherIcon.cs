@@ -688,7 +688,7 @@ namespace RibbonTests.Icons
 
                 // On the first pass Fill is null and a new brush is built. Later passes reuse the
                 // existing brush and only swap its Drawing.
-                if (this.Fill == null)
+                if (!(this.Fill is DrawingBrush) || this.Fill.IsFrozen)
                 {
                     drawingBrush = new DrawingBrush
                     {
@@ -698,8 +698,8 @@ namespace RibbonTests.Icons
                 }
                 else
                 {
-                    // This cast assumes that any non-null Fill is a DrawingBrush. A Fill of
-                    // another brush type set from outside throws an InvalidCastException here.
+                    // Fill is an unfrozen DrawingBrush here. A Fill of another brush type set
+                    // from outside got a new brush above.
                     drawingBrush = (DrawingBrush)this.GetValue(FillProperty);
                     drawingBrush.Drawing = group;
                 }

@@ -227,10 +227,9 @@ namespace RibbonTests.Icons {
 
 
                 // The drawing is delivered through Fill rather than returned as geometry; the
-                // returned rectangle only gives the shape its IconSize bounds. Any non-null Fill
-                // is cast to DrawingBrush, so a Fill of another brush type set from outside throws
-                // here.
-                if (Fill == null) SetValue(FillProperty, new DrawingBrush() {
+                // returned rectangle only gives the shape its IconSize bounds. A Fill of another
+                // brush type set from outside, or a frozen one, is replaced by a new brush.
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen) SetValue(FillProperty, new DrawingBrush() {
                     Drawing = imageDrawing,
                     Stretch = Stretch.None,
                 });

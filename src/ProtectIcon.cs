@@ -368,10 +368,10 @@ namespace RibbonTests.Icons
 
                 DrawingBrush brush = null;
 
-                // With no Fill yet a new uniformly stretched brush is made. Otherwise the existing
-                // Fill is cast to DrawingBrush, so a Fill of any other brush type makes this
-                // getter throw.
-                if (Fill == null) brush = new DrawingBrush { Drawing = backing, Stretch = Stretch.Uniform };
+                // With no usable Fill yet (null, another brush type or a frozen brush) a new
+                // uniformly stretched brush is made. Otherwise the existing DrawingBrush is
+                // reused.
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen) brush = new DrawingBrush { Drawing = backing, Stretch = Stretch.Uniform };
                 else {
                     brush = (DrawingBrush)GetValue(FillProperty);
                     brush.Drawing = backing;

@@ -356,9 +356,8 @@ namespace RibbonTests.Icons
 
                 // Building the geometry also writes Fill. The first call creates a DrawingBrush;
                 // later calls reuse it and swap its Drawing. If Fill is set from outside to a
-                // brush that is not a DrawingBrush, the cast on the next line yields null and the
-                // Drawing assignment throws.
-                if (Fill == null)
+                // brush that is not an unfrozen DrawingBrush, a new DrawingBrush replaces it.
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     SetValue(FillProperty, new DrawingBrush
                     {
                         Drawing = drawingGroup,

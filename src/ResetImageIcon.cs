@@ -387,10 +387,10 @@ namespace RibbonTests.Icons
 					// shrink or shift to the visible parts.
 					d.Children.Add(new GeometryDrawing(ColorExtensions.FromHexToBrush("#00FFFFFF"), new Pen() { Brush = null, Thickness = 0 }, g[6]));//image outline rectangle
 
-				// Fill is reused as the drawing's host: on the first pass a new DrawingBrush is
-				// created, later passes cast the existing Fill to DrawingBrush and replace its
-				// Drawing.
-				DrawingBrush db = Fill == null ? new DrawingBrush()
+				// Fill is reused as the drawing's host: on the first pass, or when Fill is not an
+				// unfrozen DrawingBrush, a new DrawingBrush is created; later passes replace the
+				// existing brush's Drawing.
+				DrawingBrush db = !(Fill is DrawingBrush) || Fill.IsFrozen ? new DrawingBrush()
 				{
 					Drawing = d,
 					Stretch = Stretch.None

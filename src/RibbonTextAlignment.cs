@@ -492,7 +492,7 @@ namespace RibbonTests.Icons
                 // replaced. Otherwise a new brush is made with Stretch.None so the glyph is not
                 // scaled.
                 DrawingBrush myBrush = null;
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     myBrush = new DrawingBrush { Drawing = drawing, Stretch = Stretch.None };
                 else
                 {

@@ -663,14 +663,14 @@ namespace RibbonTests.Icons
                 // DrawingBrush, and the returned geometry only sets the area it paints. On first
                 // use Fill is null, so a new brush is created. After that the same brush gets the
                 // new drawing.
-                if (this.Fill == null)
+                if (!(this.Fill is DrawingBrush) || this.Fill.IsFrozen)
                 {
                     this.SetValue(Shape.FillProperty, new DrawingBrush { Drawing = drawingGroup, Stretch = Stretch.None });
                 }
                 else
                 {
-                    // This cast requires any Fill already on the icon to be a DrawingBrush. A Fill
-                    // of another brush type makes the getter throw InvalidCastException.
+                    // Fill is an unfrozen DrawingBrush here. A Fill of another brush type got a
+                    // new brush above.
                     var brush = (DrawingBrush)this.GetValue(Shape.FillProperty);
                     brush.Drawing = drawingGroup;
                     this.SetValue(Shape.FillProperty, brush);

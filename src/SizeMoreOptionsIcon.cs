@@ -404,9 +404,9 @@ namespace RibbonTests.Icons
                     dGroup.Children.Add(new GeometryDrawing(LineFill2, new Pen(null, 0), geometryGroup[1]));
 
                 DrawingBrush backingStoreAsDrawingBrush = null;
-                // When Fill already holds a brush, it is cast to DrawingBrush, and the drawing is
-                // replaced in place. A Fill of any other brush type makes this cast throw.
-                if (Fill != null)
+                // When Fill already holds an unfrozen DrawingBrush, the drawing is replaced in
+                // place. A Fill of any other brush type is replaced by a new brush.
+                if (Fill is DrawingBrush && !Fill.IsFrozen)
                 {
                     backingStoreAsDrawingBrush =
                         (DrawingBrush)GetValue(FillProperty) ;

@@ -290,9 +290,9 @@ namespace RibbonTests.Icons
                     gg.Children.Add(new GeometryDrawing("#FFC8C6C4".FromHexToBrush(), new Pen(null, 0), g[2]));
                 DrawingBrush db = null;
                 // The first render creates the brush. Later renders reuse the existing one and
-                // only swap its drawing. This requires that any Fill already set is a
-                // DrawingBrush.
-                if (Fill == null)
+                // only swap its drawing. Any Fill already set that is not an unfrozen
+                // DrawingBrush is replaced by a new brush.
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     db = new DrawingBrush()
                     {
                         Drawing = gg,

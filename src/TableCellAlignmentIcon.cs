@@ -468,12 +468,12 @@ namespace RibbonTests.Icons
 				// The drawing reaches the screen only through Fill. If a Fill brush is already
 				// set, it is reused and only its Drawing is replaced. Otherwise a new DrawingBrush
 				// with Stretch None is created, so the drawing keeps its natural units.
-				if (Fill == null)
+				if (!(Fill is DrawingBrush) || Fill.IsFrozen)
 					db = new DrawingBrush { Drawing = drawings, Stretch = Stretch.None };
 				else
 				{
-					// The existing Fill is expected to be a DrawingBrush here, since it is read
-					// back and given the new drawing.
+					// The existing Fill is an unfrozen DrawingBrush here, so it is read back and
+					// given the new drawing.
 					db = (DrawingBrush)GetValue(Shape.FillProperty);
 					db.Drawing = drawings;
 				}

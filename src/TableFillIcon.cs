@@ -338,10 +338,10 @@ public class TableFillIcon : Shape, System.ComponentModel.INotifyPropertyChanged
 
 			DrawingBrush f = null;
 
-			// The first call creates the DrawingBrush; later calls cast the existing Fill to
-			// DrawingBrush and replace its Drawing, so a Fill of any other brush type throws an
-			// InvalidCastException here.
-			if (Fill == null)
+			// The first call creates the DrawingBrush; later calls replace the Drawing of the
+			// existing DrawingBrush, and a Fill of any other brush type, or a frozen one, gets a
+			// new brush.
+			if (!(Fill is DrawingBrush) || Fill.IsFrozen)
 				f = new DrawingBrush()
 				{
 					Drawing = g,

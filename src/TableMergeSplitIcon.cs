@@ -532,16 +532,15 @@ namespace RibbonTests.Icons {
                 }
 
                 var brush = (DrawingBrush)null;
-                if (Fill == null) {
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen) {
                     brush = new DrawingBrush() {
                         Drawing = group,
                         Stretch = Stretch.None
                     };
                 }
                 else {
-                    // A Fill set from outside must be a DrawingBrush or this cast throws. Its
-                    // Drawing is replaced, so a brush shared between icons ends up holding
-                    // whichever icon rendered last.
+                    // A DrawingBrush set from outside is reused: its Drawing is replaced, so a
+                    // brush shared between icons ends up holding whichever icon rendered last.
                     brush = (DrawingBrush)GetValue(Shape.FillProperty);
                     brush.Drawing = group;
                 }

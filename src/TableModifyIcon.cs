@@ -1737,10 +1737,10 @@ namespace RibbonTests.Icons
 				}
 				
 
-				// A non-null Fill is cast to DrawingBrush and reused, with only its Drawing
-				// replaced; this cast throws if Fill was set to any other brush type.
+				// An unfrozen DrawingBrush in Fill is reused, with only its Drawing replaced; a
+				// Fill of any other brush type is replaced by a new brush.
 				DrawingBrush lbf = null;
-				if (Fill is null) lbf = new DrawingBrush { Drawing = drawing, Stretch = Stretch.None  };
+				if (!(Fill is DrawingBrush) || Fill.IsFrozen) lbf = new DrawingBrush { Drawing = drawing, Stretch = Stretch.None  };
 				else
 				{
 					lbf = (DrawingBrush)GetValue(FillProperty);

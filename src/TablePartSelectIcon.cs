@@ -440,9 +440,9 @@ namespace RibbonTests.Icons
                 
                 DrawingBrush fill = null;
 
-                // An existing Fill is cast to DrawingBrush and its Drawing replaced in place, so
-                // any Fill set from outside must be a DrawingBrush or this cast throws.
-                if (Fill != null)
+                // An existing unfrozen DrawingBrush in Fill has its Drawing replaced in place;
+                // any other Fill set from outside is replaced by a new brush.
+                if (Fill is DrawingBrush && !Fill.IsFrozen)
                 {
                     fill = (DrawingBrush)GetValue(FillProperty);
                     fill.Drawing = geom;

@@ -373,12 +373,12 @@ namespace RibbonTests.Icons
                 drawingGroup.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess? QuickAccessFill : Brushes.DodgerBlue, pen, geometriesF[3]));
 
                 DrawingBrush drawingBrush = null;
-                if (Fill == null)
+                if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     drawingBrush = new DrawingBrush { Drawing = drawingGroup, Stretch = Stretch.Uniform };
                 else
                 {
-                    // When Fill is already set it is cast straight to DrawingBrush and its Drawing
-                    // is replaced, so any other kind of brush assigned to Fill throws here.
+                    // When Fill is already an unfrozen DrawingBrush its Drawing is replaced; any
+                    // other kind of brush assigned to Fill got a new brush above.
                     drawingBrush = (DrawingBrush)GetValue(Shape.FillProperty);
                     drawingBrush.Drawing = drawingGroup;
                 }

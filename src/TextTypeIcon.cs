@@ -524,7 +524,7 @@ namespace RibbonTests.Icons
                 // Reuses an existing Fill brush so that setting Fill does not replace the brush
                 // object on every geometry query.
                 DrawingBrush drawingBrush = null;
-                if (this.Fill == null)
+                if (!(this.Fill is DrawingBrush) || this.Fill.IsFrozen)
                     drawingBrush = new DrawingBrush()
                     {
                         Drawing = drawingGroup,
@@ -532,8 +532,8 @@ namespace RibbonTests.Icons
                     };
                 else
                 {
-                    // The rule is that Fill must be null or a DrawingBrush. Any other brush type
-                    // makes this cast throw.
+                    // Fill is an unfrozen DrawingBrush here. Any other brush type got a new brush
+                    // above.
                     drawingBrush = (DrawingBrush)base.GetValue(Shape.FillProperty);
                     drawingBrush.Drawing = drawingGroup;
                 }

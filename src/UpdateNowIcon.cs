@@ -189,9 +189,9 @@ namespace RibbonTests.Icons
 
                 DrawingBrush drawingBrush = null;
                 // On first render the brush is created; afterwards the existing Fill is reused and
-                // only its Drawing swapped, which requires Fill to be a DrawingBrush or the cast
-                // throws.
-                if (this.Fill == null)
+                // only its Drawing swapped while it is an unfrozen DrawingBrush, and any other
+                // Fill is replaced by a new brush.
+                if (!(this.Fill is DrawingBrush) || this.Fill.IsFrozen)
                 {
                     drawingBrush = new DrawingBrush
                     {

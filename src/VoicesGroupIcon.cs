@@ -301,9 +301,9 @@ namespace RibbonTests.Icons
                             })));
 
                 DrawingBrush drawingBrush = null;
-                // Same reuse rule as the update icon: after the first render Fill must still be a
-                // DrawingBrush.
-                if (this.Fill == null)
+                // Same reuse rule as the update icon: after the first render Fill is reused while
+                // it is an unfrozen DrawingBrush.
+                if (!(this.Fill is DrawingBrush) || this.Fill.IsFrozen)
                 {
                     drawingBrush = new DrawingBrush
                     {

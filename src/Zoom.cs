@@ -122,7 +122,7 @@ namespace RibbonTests.Icons
                drawing.Transform = new ScaleTransform { CenterX = (d as Zoom).IconSize / 2, CenterY = (d as Zoom).IconSize / 2, ScaleX = -1 };
 
             DrawingBrush brush = null;
-            if ((d as Zoom).Fill == null)
+            if (!((d as Zoom).Fill is DrawingBrush) || (d as Zoom).Fill.IsFrozen)
                brush = new DrawingBrush { Drawing = drawing, Stretch = Stretch.None };
             else
             {
@@ -191,12 +191,12 @@ namespace RibbonTests.Icons
             DrawingBrush brush = null;
             // Stretch None keeps the drawing at its own coordinates instead of scaling it to the
             // square.
-            if (Fill == null)
+            if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                brush = new DrawingBrush { Drawing = drawing, Stretch = Stretch.None };
             else
             {
-               // An existing Fill is reused and only its Drawing is replaced. This expects Fill to
-               // hold a DrawingBrush.
+               // An existing unfrozen DrawingBrush in Fill is reused and only its Drawing is
+               // replaced.
                brush = GetValue(FillProperty) as DrawingBrush;
                brush.Drawing = drawing;
             }
@@ -422,7 +422,7 @@ namespace RibbonTests.Icons
                   drawing.Transform = new ScaleTransform { CenterX = (d as Zoom).IconSize / 2, CenterY = (d as Zoom).IconSize / 2, ScaleX = -1 };
 
                DrawingBrush brush = null;
-               if ((d as Zoom).Fill == null)
+               if (!((d as Zoom).Fill is DrawingBrush) || (d as Zoom).Fill.IsFrozen)
                   brush = new DrawingBrush { Drawing = drawing, Stretch = Stretch.None };
                else
                {
