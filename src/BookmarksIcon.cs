@@ -183,7 +183,7 @@ namespace RibbonTests.Icons
 						};
 						this.SetBinding(IsQuickAccessAboveProperty, binding);
 
-						// Setting success stops the walk on the next pass.
+						// Setting IsBound stops the walk on the next pass.
 						this.IsBound = success = true;
 					}
 					else if (this.IsBound)
@@ -196,8 +196,6 @@ namespace RibbonTests.Icons
 						// the icon is treated as not being in the toolbar.
 						if (x == Enumerable.Range(0, 12).Max() && !success)
 							this.IsParentQuickAccess = false;
-						else if (success)
-							return;
 						else if (parent == null)
 							return;
 						else

@@ -241,13 +241,6 @@ namespace RibbonTests.Icons
                         }
                         else
                         {
-                            // After a quick access item has been found, any non-Ribbon ancestor
-                            // stops the climb, because parent is no longer advanced.
-                            if (success)
-                            {
-                                return;
-                            }
-
                             // A null parent means the top of the tree has been reached. The
                             // remaining iterations then do nothing.
                             if (parent is null)

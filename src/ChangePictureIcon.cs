@@ -175,9 +175,6 @@ namespace RibbonTests.Icons
                             IsParentQuickAccess = false;
                         else
                         {
-                            if (success)
-                                return;
-
                             // A null parent means the top of the tree was reached, so the
                             // remaining passes are skipped.
                             if (p == null)

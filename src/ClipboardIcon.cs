@@ -164,8 +164,7 @@ namespace RibbonTests.Icons
                         else if (x == Enumerable.Range(0, 12).Max() && !success) IsParentQuickAccess = false;
                         else
                         {
-                            if (success) return;
-                            else if (p == null) return;
+                            if (p == null) return;
                             else
                             {
                                 try

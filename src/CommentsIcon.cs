@@ -170,8 +170,6 @@ namespace RibbonTests.Icons
                         IsParentQuickAccess = false;
                     else
                     {
-                        // Once the ribbon has been bound, the walk stops climbing.
-                        if (success) return;
                         // Reaching the top of the tree ends the walk. The flag keeps its last
                         // value.
                         if (visual is null) return;

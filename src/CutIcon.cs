@@ -150,9 +150,6 @@ namespace RibbonTests.Icons
                             IsParentQuickAccess = false;
                         else
                         {
-                            // Once the Ribbon binding is made, success is true and the walk stops
-                            // climbing. Later passes then leave p where it is.
-                            if (success) return;
                             if (p == null)
                                 return;
                             try

@@ -135,7 +135,6 @@ namespace RibbonTests.Icons
                     }
                     else if (IsBound) return;
                     else if (x == Enumerable.Range(0, 12).Max() && !success) IsParentQuickAccess = false;
-                    else if (success) return;
                     else if (parent == null) return;
                     else
                     {

@@ -149,7 +149,6 @@ namespace RibbonTests.Icons
                     }
                     else if (IsBound) { return; }
                     else if (x == Enumerable.Range(0, 12).Max() && !success) { IsParentQuickAccess = false; }
-                    else if (success) { return; }
                     else if (p is null) { return; }
                     else { try { if (p is Control) { p = (p as Control).Parent; } else if (p is Grid) { p = (p as Grid).Parent; } else { p = VisualTreeHelper.GetParent(p); } } catch { p = VisualTreeHelper.GetParent(p); } }
                 });

@@ -268,8 +268,6 @@ namespace RibbonTests.Icons
                         return;
                     else if (x == Enumerable.Range(0, 12).Max() && !success)
                         IsParentQuickAccess = false;
-                    else if (success)
-                        return;
                     else if (p == null)
                         return;
                     else

@@ -75,7 +75,6 @@ namespace RibbonTests.Icons {
                         // when neither a menu item nor a ribbon was met.
                         if (x == Enumerable.Range(0, 12).Max() && !success) IsParentQuickAccess = false;
                         else {
-                            if (success) return;
                             // A null parent means the top of the tree was reached; the remaining
                             // passes do nothing.
                             if (parent == null) return;

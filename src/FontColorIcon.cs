@@ -70,7 +70,6 @@ namespace RibbonTests.Icons {
                         // when nothing was matched.
                         if (x == Enumerable.Range(0, 12).Max() && !success) IsParentQuickAccess = false;
                         else {
-                            if (success) return;
                             // The top of the tree was reached; the remaining passes do nothing.
                             if (parent == null) return;
                             try {

@@ -144,8 +144,8 @@ namespace RibbonTests.Icons
                 DependencyObject p = this.Parent;
                 bool success = false;
                 // This walks at most 12 ancestors, x = 0..11. A return inside this lambda only
-                // ends the current iteration, so after success, after IsBound or when p is null,
-                // the remaining iterations still run but do nothing.
+                // ends the current iteration, so after IsBound or when p is null, the remaining
+                // iterations still run but do nothing.
                 Enumerable.Range(0, 12).ToList().ForEach(x =>
                 {
                     // A QuickAccessMenuItem ancestor marks the icon as sitting in the quick access
@@ -176,7 +176,6 @@ namespace RibbonTests.Icons
                             IsParentQuickAccess = false;
                         else
                         {
-                            if (success) return;
                             if (p == null) return;
                             // This is the same parent step as for a QuickAccessMenuItem: logical
                             // Parent for Control and Grid, the visual parent otherwise, and the

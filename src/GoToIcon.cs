@@ -211,10 +211,6 @@ namespace RibbonTests.Icons
                     }
                     else
                     {
-                        if(success)
-                        {
-                            return;
-                        }
                         // A null parent means the root was passed; stop quietly rather than fall
                         // into GetParent(null).
                         if (parent == null)

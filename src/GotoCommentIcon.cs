@@ -145,7 +145,6 @@ namespace RibbonTests.Icons
                             IsParentQuickAccess = false;
                         else
                         {
-                            if (success) return;
                             if (p == null) return;
                             try { if (p is Control) { p = ((Control)(p)).Parent; } else if (p is Grid) { p = ((Grid)(p)).Parent; } else { p = VisualTreeHelper.GetParent(p); } } catch { p = VisualTreeHelper.GetParent(p); }
                         }

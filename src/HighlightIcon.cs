@@ -215,10 +215,6 @@ namespace RibbonTests.Icons
                     }
                     else
                     {
-                        if(success)
-                        {
-                            return;
-                        }
                         // A null parent means the root was passed; the walk ends without an
                         // exception.
                         if (parent == null)

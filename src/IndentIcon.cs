@@ -360,8 +360,6 @@ namespace RibbonTests.Icons
 							  IsParentQuickAccess = false;
 						  else
 						  { 
-							  if (success)
-								  return;
 							  // A null parent means the tree has ended. The remaining steps do
 							  // nothing.
 							  if (p is null)

@@ -66,7 +66,6 @@ namespace RibbonTests.Icons{
                         // resets a stale true left over from an earlier placement.
                         if (x == Enumerable.Range(0, 12).Max() && !success) IsParentQuickAccess = false;
                         else {
-                            if (success) return;
                             if (parent == null) return;
                             try {
                                 if (parent is Control) parent = (parent as Control).Parent;

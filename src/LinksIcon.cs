@@ -119,7 +119,6 @@ namespace RibbonTests.Icons
                     }
                     else if (IsBound) return;
                     else if (x == Enumerable.Range(0, 12).Max() && !success) IsParentQuickAccess = false;
-                    else if (success) return;
                     else
                     {
                         // A null ancestor means the root was passed. The remaining steps do

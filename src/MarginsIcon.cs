@@ -187,10 +187,6 @@ namespace RibbonTests.Icons
                     {
                         IsParentQuickAccess = false;
                     }
-                    else if (success == true)
-                    {
-                        return;
-                    }
                     else if (parent == null)
                     {
                         return;

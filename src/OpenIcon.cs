@@ -148,7 +148,7 @@ namespace RibbonTests.Icons
                         if (IsBound) return;
                         else if (x == Enumerable.Range(0, 12).Max() && !success)
                             IsParentQuickAccess = false;
-                        else if (!success)
+                        else
                         {
                             // After the climb reaches the top of the tree, the remaining passes do
                             // nothing. IsParentQuickAccess keeps whatever value it had unless the

@@ -72,7 +72,6 @@ namespace RibbonTests.Icons
 						if (x == Enumerable.Range(0, 12).Max() && !success) {
 							IsParentQuickAccess = false;
 						} else {
-							if (success) return;
 
 							// A null parent means the top of the tree was reached, so the
 							// remaining passes do nothing.

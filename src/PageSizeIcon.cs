@@ -87,8 +87,7 @@ namespace RibbonTests.Icons
                     if (parent is QuickAccessMenuItem) 
                     { 
                         // Once a QuickAccessMenuItem is found the walk still climbs, so a Ribbon
-                        // further up can still be bound; success then stops the plain climbing
-                        // branch.
+                        // further up can still be bound.
                         success = IsParentQuickAccess = true;
                         try
                         {
@@ -135,8 +134,7 @@ namespace RibbonTests.Icons
                     }
                     else
                     {
-                        if (success) return;
-                        else if (parent == null) return;
+                        if (parent == null) return;
                         try
                         {
                             if (parent is Control)

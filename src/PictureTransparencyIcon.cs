@@ -124,9 +124,6 @@ namespace RibbonTests.Icons
                         if (x == Enumerable.Range(0, 12).Max() && !_success) IsParentQuickAccess = false;
                         else
                         {
-                            // Once a match has been made, the walk stops advancing for the
-                            // remaining steps.
-                            if (_success) return;
                             if (_parent == null) return;
                             try
                             {

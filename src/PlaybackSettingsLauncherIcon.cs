@@ -233,12 +233,6 @@ namespace RibbonTests.Icons
                             }
                             else
                             {
-                                // A quick access match without a ribbon stops climbing at the
-                                // first ancestor that is neither of the two.
-                                if (success)
-                                {
-                                    return;
-                                }
 
                                 // The top of the tree was reached. The remaining passes stop here
                                 // without changing any state.

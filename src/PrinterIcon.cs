@@ -135,7 +135,6 @@ namespace RibbonTests.Icons {
                     }
                     else if (IsBound) { }
                     else if (x == Enumerable.Range(0, 12).Max() && !success) IsParentQuickAccess = false;
-                    else if (success) { }
                     else {
                         // A null parent means the top of the tree was reached; the remaining
                         // iterations do nothing.

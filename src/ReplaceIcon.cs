@@ -182,8 +182,6 @@ namespace RibbonTests.Icons
                             IsParentQuickAccess = false;
                         else
                         {
-                            if (success)
-                                return;
                             if (p == null)
                                 return;
                             try

@@ -120,11 +120,10 @@ namespace RibbonTests.Icons
 					}
 					else
 					{
-						// After binding, or after success with no further match, the remaining
-						// iterations do nothing; a null parent also ends the climb.
+						// After binding the remaining iterations do nothing; a null parent also
+						// ends the climb.
 						if (IsBound) return;
 						else if (x == Enumerable.Range(0, 12).Max() && !success) IsParentQuickAccess = false;
-						else if (success) return;
 						else if (p == null) return;
 						else
 						{

@@ -113,8 +113,7 @@ namespace RibbonTests.Icons
                 var p = Parent;
                 bool success = false;
                 // ForEach cannot break early, so all 12 iterations always run. The guards inside
-                // stop p from moving once a result is reached, p becomes null, or a binding
-                // exists.
+                // stop p from moving once p becomes null or a binding exists.
                 Enumerable.Range(0, 12).ToList().ForEach(x =>
                 {
                     // After a menu item is found, the walk keeps climbing, so an enclosing Ribbon
@@ -167,10 +166,6 @@ namespace RibbonTests.Icons
                         if (x == Enumerable.Range(0, 12).Max() && !success) IsParentQuickAccess = false;
                         else
                         {
-                            // A match has already been recorded, so p is left where it is.
-                            if (success)
-                                return;
-
                             // The top of the tree has been passed. p stays null, and the remaining
                             // iterations do nothing.
                             if (p == null) return;

@@ -233,8 +233,6 @@ namespace RibbonTests.Icons
                         // then, the icon is treated as not in the quick access toolbar.
                         if (x == Enumerable.Range(0, 12).Max() && !success)
                             IsParentQuickAccess = false;
-                        else if (success)
-                            return;
                         else
                         {
                             // A null ancestor means the top of the tree was reached, so the walk

@@ -174,9 +174,6 @@ namespace RibbonTests.Icons
                             IsParentQuickAccess = false;
                         else
                         {
-                            if (success)
-                                return;
-
                             // At the top of the tree the parent is null, and the remaining steps
                             // stay idle. IsParentQuickAccess keeps whatever value it had before.
                             if (parent == null)

@@ -180,8 +180,7 @@ namespace RibbonTests.Icons
 				Enumerable.Range(0, 12).ToList().ForEach(x =>
 				{
 					// Finding a QuickAccessMenuItem marks the icon as placed in the quick access
-					// toolbar. The walk then moves one step further before the success check stops
-					// it from climbing.
+					// toolbar. The walk then keeps climbing so the Ribbon can still be bound.
 					if (p is Fluent.QuickAccessMenuItem)
 					{
 						success = IsParentQuickAccess = true;
@@ -223,10 +222,6 @@ namespace RibbonTests.Icons
 					else if (x == Enumerable.Range(0, 12).Max() && !success)
 					{
 						IsParentQuickAccess = false;
-					}
-					else if (success)
-					{
-						return;
 					}
 					else if (p == null)
 					{

@@ -192,8 +192,6 @@ public class TableFillIcon : Shape, System.ComponentModel.INotifyPropertyChanged
 							IsParentQuickAccess = false;
 						else
 						{
-							if (success) return;
-							else
 							{
 								// The walk stops once no parent is left, so icons not yet in a
 								// tree stay unchanged.

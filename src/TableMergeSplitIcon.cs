@@ -229,11 +229,9 @@ namespace RibbonTests.Icons {
                         IsParentQuickAccess = false;
                     }
                     else {
-                        // After a match, or at the top of the tree, climbing stops, but the
-                        // remaining passes still run as no-ops.
-                        if(success)
-                            return;
-                        else if (parent == null)
+                        // At the top of the tree climbing stops, but the remaining passes still
+                        // run as no-ops.
+                        if (parent == null)
                             return;
                         try {
                             if(parent is Control) {

@@ -169,8 +169,8 @@ namespace RibbonTests.Icons
                 var parent = Parent;
                 var success = false;
 
-                // The walk stops early once the Ribbon is bound or a match is found; if nothing
-                // matches by the last step, the icon is treated as not in the quick-access bar.
+                // The walk stops early once the Ribbon is bound; if nothing matches by the last
+                // step, the icon is treated as not in the quick-access bar.
                 Enumerable.Range(0, 12).ToList().ForEach(x =>
                 {
                     if (parent is QuickAccessMenuItem)
@@ -216,7 +216,6 @@ namespace RibbonTests.Icons
                             IsParentQuickAccess = false;
                         else
                         {
-                            if (success) return;
                             if (parent == null) return;
 
                             try

@@ -160,9 +160,6 @@ namespace RibbonTests.Icons
                     else if (x == Enumerable.Range(0, 12).Max() && !success) IsParentQuickAccess = false;
                     else
                     {
-                        // Once a ribbon or quick access item has been found, the remaining steps
-                        // do nothing instead of overwriting the result.
-                        if (success) return;
                         // A null parent means the top of the tree was reached, so the remaining
                         // steps are skipped.
                         if (parent == null) return;

@@ -164,10 +164,10 @@ namespace RibbonTests.Icons
             try
             {
                 bool success = false;
-                // Walks at most 12 ancestors. Each step either stops on a match, moves one level
+                // Walks at most 12 ancestors. Each step either binds a Ribbon, moves one level
                 // up, or returns early. Returning from the lambda only skips that iteration, so
-                // the remaining iterations still run and do nothing once success, IsBound or a
-                // null parent holds.
+                // the remaining iterations still run and do nothing once IsBound or a null parent
+                // holds.
                 Enumerable.Range(0, 12).ToList().ForEach(x =>
                 {
                     // Being inside a quick-access item marks the icon for the contrast colour, and
@@ -219,8 +219,6 @@ namespace RibbonTests.Icons
                         return;
                     else if (x == Enumerable.Range(0, 12).Max() && !success)
                         IsParentQuickAccess = false;
-                    else if (success)
-                        return;
                     else if (parent == null)
                         return;
                     else

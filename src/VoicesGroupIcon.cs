@@ -162,14 +162,12 @@ namespace RibbonTests.Icons
                     }
                     else
                     {
-                        // Once bound, or once something has been found, the remaining iterations
-                        // do nothing.
+                        // Once bound, the remaining iterations do nothing.
                         if (this.IsBound) { return; }
                         // Only reached when neither was found within 12 levels.
                         if (x == Enumerable.Range(0, 12).Max() && !success) { this.IsParentQuickAccess = false; }
                         else
                         {
-                            if (success) { return; }
                             // Top of the tree reached; leaves IsParentQuickAccess as it was.
                             if (parent is null) { return; }
 

@@ -286,8 +286,8 @@ namespace RibbonTests.Icons
             {
                if (parent is Fluent.QuickAccessMenuItem)
                {
-                  // Marks the icon as inside the quick-access menu and stops further climbing in
-                  // the branches below.
+                  // Marks the icon as inside the quick-access menu; the walk keeps climbing so the
+                  // Ribbon can still be bound.
                   success = IsParentQuickAccess = true;
                   try
                   {
@@ -329,9 +329,6 @@ namespace RibbonTests.Icons
                      IsParentQuickAccess = false;
                   else
                   {
-                     if (success)
-                        return;
-                     
                      // The walk reached the root, so there is nothing left to climb.
                      if (parent == null)
                         return;
