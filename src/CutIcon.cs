@@ -228,9 +228,9 @@ namespace RibbonTests.Icons
                 // anchors the strokes at the origin.
                 results.Children.Add(new GeometryDrawing("#00FFFFFF".FromHexToBrush(), new Pen(null, 0), new RectangleGeometry(new Rect(0, 0, IconSize, IconSize))));
                 // The highlight colour needs both conditions: the toolbar shown above the ribbon
-                // and the icon sitting inside a QuickAccessMenuItem. Otherwise the blades are gray
-                // and the handles DodgerBlue.
-                results.Children.Add(new GeometryDrawing(null, (IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : Brushes.Gray).ToPen(), new PathGeometry(new List<PathFigure>()
+                // and the icon sitting inside a QuickAccessMenuItem. Otherwise the blades use
+                // LineFill and the handles DodgerBlue.
+                results.Children.Add(new GeometryDrawing(null, (IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill).ToPen(), new PathGeometry(new List<PathFigure>()
                 {
                     new PathFigure((IconSize == 16 ? new Point(5, 1) : new Point(12, 3)), new List<PathSegment>()
                     {

@@ -84,9 +84,9 @@ namespace RibbonTests.Icons
 
 		/// <summary>
 		/// Only the exact value 1 takes the first branch of every point choice. Any other number,
-		/// including 2 or -1, draws the mirrored arrow. In the 16 layout with ArrowSide 0, 1 puts
-		/// the arrow tip at x = 7, pointing toward the lines. Any other value puts the tip at x =
-		/// 1.
+		/// including 2 or -1, draws the mirrored arrow. In both layouts and on either side, 1 points
+		/// the arrow toward the lines. In the 16 layout with ArrowSide 0, 1 puts the arrow tip at x =
+		/// 7, and any other value puts the tip at x = 1.
 		/// </summary>
 		public static readonly DependencyProperty ArrowDirectionProperty = DependencyProperty.Register
 		(
@@ -530,47 +530,47 @@ namespace RibbonTests.Icons
 									                                                                                                                                                new Point(4, 10)
 								                                                                                                                                                }, true)
 							                                                                                                                            }, true)
-							                                                                 : new PathFigure(new Point(ArrowDirection == 1 ? 15 : 9, 7), new List<PathSegment>()
+							                                                                 : new PathFigure(new Point(ArrowDirection == 1 ? 9 : 15, 7), new List<PathSegment>()
 							                                                                                                                              {
 								                                                                                                                              new PolyLineSegment(new List<Point>()
 								                                                                                                                                                  {
 									                                                                                                                                                  new Point(12, 4),
-									                                                                                                                                                  new Point(ArrowDirection == 1 ? 11.25 : 12.75, 4.75),
-									                                                                                                                                                  new Point(ArrowDirection == 1 ? 13 : 11, 6.5),
-									                                                                                                                                                  new Point(ArrowDirection == 1 ? 9 : 15, 6.5),
-									                                                                                                                                                  new Point(ArrowDirection == 1 ? 9 : 15, 7.5),
-									                                                                                                                                                  new Point(ArrowDirection == 1 ? 13 : 11, 7.5),
-									                                                                                                                                                  new Point(ArrowDirection == 1 ? 11.25 : 12.75, 9.25),
+									                                                                                                                                                  new Point(ArrowDirection == 1 ? 12.75 : 11.25, 4.75),
+									                                                                                                                                                  new Point(ArrowDirection == 1 ? 11 : 13, 6.5),
+									                                                                                                                                                  new Point(ArrowDirection == 1 ? 15 : 9, 6.5),
+									                                                                                                                                                  new Point(ArrowDirection == 1 ? 15 : 9, 7.5),
+									                                                                                                                                                  new Point(ArrowDirection == 1 ? 11 : 13, 7.5),
+									                                                                                                                                                  new Point(ArrowDirection == 1 ? 12.75 : 11.25, 9.25),
 									                                                                                                                                                  new Point(12, 10)
 								                                                                                                                                                  }, true)
 							                                                                                                                              }, true)
 						                                                               : ArrowSide == 0
-							                                                                 ? new PathFigure(new Point(ArrowDirection == 1 ? 13 : 2, 15), new List<PathSegment>()
+							                                                                 ? new PathFigure(new Point(ArrowDirection == 1 ? 2 : 13, 15), new List<PathSegment>()
 							                                                                                                                               {
 								                                                                                                                               new PolyLineSegment(new List<Point>()
 								                                                                                                                                                   {
-									                                                                                                                                                   new Point(ArrowDirection == 1 ? 4 : 11,     15),
-									                                                                                                                                                   new Point(ArrowDirection == 1 ? 7.75 : 7.25, 11.75),
-									                                                                                                                                                   new Point(ArrowDirection == 1 ? 7 : 8,       11),
-									                                                                                                                                                   new Point(ArrowDirection == 1 ? 2 : 13,      15.5),
-									                                                                                                                                                   new Point(ArrowDirection == 1 ? 7 : 8,       20),
-									                                                                                                                                                   new Point(ArrowDirection == 1 ? 7.75 : 7.25, 19.25),
-									                                                                                                                                                   new Point(ArrowDirection == 1 ? 4 : 11,      16),
-									                                                                                                                                                   new Point(ArrowDirection == 1 ? 13 : 2,      16)
+									                                                                                                                                                   new Point(ArrowDirection == 1 ? 11 : 4,     15),
+									                                                                                                                                                   new Point(ArrowDirection == 1 ? 7.25 : 7.75, 11.75),
+									                                                                                                                                                   new Point(ArrowDirection == 1 ? 8 : 7,       11),
+									                                                                                                                                                   new Point(ArrowDirection == 1 ? 13 : 2,      15.5),
+									                                                                                                                                                   new Point(ArrowDirection == 1 ? 8 : 7,       20),
+									                                                                                                                                                   new Point(ArrowDirection == 1 ? 7.25 : 7.75, 19.25),
+									                                                                                                                                                   new Point(ArrowDirection == 1 ? 11 : 4,      16),
+									                                                                                                                                                   new Point(ArrowDirection == 1 ? 2 : 13,      16)
 								                                                                                                                                                   }, true)
 							                                                                                                                               }, true)
-							                                                                 : new PathFigure(new Point(ArrowDirection == 1 ? 19 : 30, 15), new List<PathSegment>()
+							                                                                 : new PathFigure(new Point(ArrowDirection == 1 ? 30 : 19, 15), new List<PathSegment>()
 							                                                                                                                                {
 								                                                                                                                                new PolyLineSegment(new List<Point>()
 								                                                                                                                                                    {
-									                                                                                                                                                    new Point(ArrowDirection == 1 ? 28 : 21,     15),
-									                                                                                                                                                    new Point(ArrowDirection == 1 ? 24.25 : 24.75, 11.75),
-									                                                                                                                                                    new Point(ArrowDirection == 1 ? 25 : 24,       11),
-									                                                                                                                                                    new Point(ArrowDirection == 1 ? 30 : 19,      15.5),
-									                                                                                                                                                    new Point(ArrowDirection == 1 ? 25 : 24,       20),
-									                                                                                                                                                    new Point(ArrowDirection == 1 ? 24.25 : 24.75, 19.25),
-									                                                                                                                                                    new Point(ArrowDirection == 1 ? 28 : 21,      16),
-									                                                                                                                                                    new Point(ArrowDirection == 1 ? 19 : 30,      16)
+									                                                                                                                                                    new Point(ArrowDirection == 1 ? 21 : 28,     15),
+									                                                                                                                                                    new Point(ArrowDirection == 1 ? 24.75 : 24.25, 11.75),
+									                                                                                                                                                    new Point(ArrowDirection == 1 ? 24 : 25,       11),
+									                                                                                                                                                    new Point(ArrowDirection == 1 ? 19 : 30,      15.5),
+									                                                                                                                                                    new Point(ArrowDirection == 1 ? 24 : 25,       20),
+									                                                                                                                                                    new Point(ArrowDirection == 1 ? 24.75 : 24.25, 19.25),
+									                                                                                                                                                    new Point(ArrowDirection == 1 ? 21 : 28,      16),
+									                                                                                                                                                    new Point(ArrowDirection == 1 ? 30 : 19,      16)
 								                                                                                                                                                    }, true)
 							                                                                                                                                }, true)
 				                                                               }))

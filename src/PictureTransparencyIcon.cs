@@ -286,7 +286,7 @@ namespace RibbonTests.Icons
                     new PathGeometry(new List<PathFigure> {
                         new PathFigure(IconSize == 16 ? new Point (0, 14) : new Point (2, 26),
                         new List<PathSegment> {
-                            new PolyLineSegment (new List<Point> {IconSize == 16 ? new Point (0,9) : new Point(2,19), IconSize == 16 ? new Point (4,5) : new Point (10.5,10.5), IconSize == 16 ? new Point (6,7) : new Point (14, 15), IconSize == 16 ? new Point (6,9) : new Point (14,26)}, true)
+                            new PolyLineSegment (new List<Point> {IconSize == 16 ? new Point (0,9) : new Point(2,19), IconSize == 16 ? new Point (4,5) : new Point (10.5,10.5), IconSize == 16 ? new Point (6,7) : new Point (14, 15), IconSize == 16 ? new Point (6,14) : new Point (14,26)}, true)
                         }, true)
                     }),
                     new PathGeometry(new List<PathFigure> {

@@ -95,14 +95,14 @@ namespace RibbonTests.Icons
                             new PolyLineSegment(new List<Point>
                             {
                                 new Point(13, 4),
-                                new Point(13, 6),
+                                new Point(13, 9),
                                 new Point(10, 6),
                                 new Point(6, 6),
                                 new Point(6, 9),
                                 new Point(14, 18),
                                 new Point(16, 18),
                                 new Point(24, 9),
-                                new Point(23, 6),
+                                new Point(24, 6),
                                 new Point(20, 6),
                                 new Point(17, 9),
                                 new Point(17, 4),
