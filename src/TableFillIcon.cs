@@ -192,7 +192,6 @@ public class TableFillIcon : Shape, System.ComponentModel.INotifyPropertyChanged
 							IsParentQuickAccess = false;
 						else
 						{
-							{
 								// The walk stops once no parent is left, so icons not yet in a
 								// tree stay unchanged.
 								if (p == null) return;
@@ -203,7 +202,6 @@ public class TableFillIcon : Shape, System.ComponentModel.INotifyPropertyChanged
 									else p = VisualTreeHelper.GetParent(p);
 								}
 								catch { p = VisualTreeHelper.GetParent(p); }
-							}
 						}
 					}
 				}
