@@ -130,7 +130,7 @@ namespace RibbonTests.Icons
 			// With Stretch.None the IconSize square is drawn as-is and not scaled to the layout
 			// slot.
 			this.Stretch = Stretch.None;
-			this.Loaded += ClipboardIcon_Loaded;
+			this.Loaded += BookmarksIcon_Loaded;
 		}
 
 		/// <summary>
@@ -138,7 +138,7 @@ namespace RibbonTests.Icons
 		/// ancestor marks the icon as shown in the toolbar. A Ribbon ancestor binds
 		/// IsQuickAccessAbove to the ribbon's toolbar-position setting.
 		/// </summary>
-		private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+		private void BookmarksIcon_Loaded(object sender, RoutedEventArgs e)
 		{
 			try
 			{

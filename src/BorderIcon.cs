@@ -163,16 +163,16 @@ namespace RibbonTests.Icons
 
             // The ancestor walk runs on Loaded, because parents are only known once the element is
             // in the tree.
-            this.Loaded += this.ClipboardIcon_Loaded;
+            this.Loaded += this.BorderIcon_Loaded;
         }
-        #region ClipboardIcon_Loaded
+        #region BorderIcon_Loaded
         /// <summary>
         /// This walks up to 12 ancestors looking for a QuickAccessMenuItem or a Ribbon. It sets
         /// IsParentQuickAccess and binds IsQuickAccessAbove to the ribbon's
         /// ShowQuickAccessToolBarAboveRibbon. Any exception during the walk leaves the icon marked
         /// as not in a quick access menu.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void BorderIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -276,7 +276,7 @@ namespace RibbonTests.Icons
                 IsParentQuickAccess = false;
             }
         }
-        #endregion ClipboardIcon_Loaded
+        #endregion BorderIcon_Loaded
         #endregion Initialization
 
         #region Properties

@@ -118,7 +118,7 @@ namespace RibbonTests.Icons
             Stretch = Stretch.None;
             // The parent search has to wait for Loaded, because before that the icon has no
             // parents to walk through.
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += ChangePictureIcon_Loaded;
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace RibbonTests.Icons
         /// QuickAccessMenuItem sets IsParentQuickAccess. A Ribbon gets its
         /// ShowQuickAccessToolBarAboveRibbon bound to IsQuickAccessAbove.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void ChangePictureIcon_Loaded(object sender, RoutedEventArgs e)
         {
             /* Ugly implmentation since i dont know a better method to determine the parent. The reason it needed is reversed states. When there is a QuickAccessMenuItem, its normal. Else its reversed (Closed -> Icon appear opened and so on) */
             try

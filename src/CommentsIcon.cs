@@ -116,14 +116,14 @@ namespace RibbonTests.Icons
             Stretch = Stretch.None;
             // Parents are only known after loading, so the toolbar and ribbon search runs from
             // Loaded.
-            Loaded += this.ClipboardIcon_Loaded;
+            Loaded += this.CommentsIcon_Loaded;
         }
 
         /// <summary>
         /// Walks up at most 12 ancestors. It marks the icon as in the quick access toolbar, and
         /// binds IsQuickAccessAbove to the first Ribbon found.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void CommentsIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -87,9 +87,9 @@ namespace RibbonTests.Icons
             // With Stretch None, the path coordinates are used as given, in the 16 or larger
             // coordinate grid.
             Stretch = Stretch.None;
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += CutIcon_Loaded;
         }
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void CutIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -92,7 +92,7 @@ namespace RibbonTests.Icons
             // Stretch.None keeps the drawing at its authored coordinates instead of scaling to the
             // layout slot.
             this.Stretch = Stretch.None;
-            this.Loaded += ClipboardIcon_Loaded;
+            this.Loaded += DateTimeIcon_Loaded;
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace RibbonTests.Icons
         /// item and to bind to the owning ribbon's toolbar position. Logical parents are preferred
         /// for controls and grids, with the visual parent as fallback.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void DateTimeIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

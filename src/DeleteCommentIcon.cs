@@ -109,14 +109,14 @@ namespace RibbonTests.Icons
         public DeleteCommentIcon()
         {
             Stretch = Stretch.None;
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += DeleteCommentIcon_Loaded;
         }
 
         /// <summary>
         /// Runs on Loaded because parents exist only after the icon is in the tree; it looks up at
         /// most twelve levels for a quick-access item and for the ribbon.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void DeleteCommentIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

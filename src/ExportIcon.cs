@@ -214,7 +214,7 @@ namespace RibbonTests.Icons
             Stretch = Stretch.None;
             // The parent chain is only reliable once loaded, so the quick-access and Ribbon lookup
             // waits for Loaded.
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += ExportIcon_Loaded;
         }
 
         /// <summary>
@@ -222,7 +222,7 @@ namespace RibbonTests.Icons
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void ExportIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -26,7 +26,7 @@ namespace RibbonTests.Icons {
         public FlipIcon() {
             // Stretch needed when pasting icon
             Stretch = Stretch.None;
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += FlipIcon_Loaded;
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace RibbonTests.Icons {
         /// marks the icon as a quick-access copy, and meeting a Ribbon binds IsQuickAccessAbove to
         /// that ribbon's toolbar position.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e) {
+        private void FlipIcon_Loaded(object sender, RoutedEventArgs e) {
             // Find top parent for quick access binding detection
             try {
                 // The walk starts from the logical Parent. Each later step uses Control.Parent or

@@ -27,14 +27,14 @@ namespace RibbonTests.Icons {
         public FontColorIcon() {
             // Stretch needed when pasting icon
             Stretch = Stretch.None;
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += FontColorIcon_Loaded;
         }
 
         /// <summary>
         /// Same bounded 12-ancestor walk as FlipIcon. Because ForEach cannot break, "return" only
         /// skips the rest of one pass.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e) {
+        private void FontColorIcon_Loaded(object sender, RoutedEventArgs e) {
             // Find top parent for quick access binding detection
             try {
                 DependencyObject parent = Parent;

@@ -135,9 +135,9 @@ namespace RibbonTests.Icons
             // The ancestor walk runs on Loaded because Parent and the visual parent are not set
             // yet in the constructor. Loaded can fire again after the icon is re-parented, and
             // IsBound keeps that from binding to a Ribbon twice.
-            this.Loaded += ClipboardIcon_Loaded;
+            this.Loaded += FontGroupIcon_Loaded;
         }
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void FontGroupIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

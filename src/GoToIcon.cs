@@ -141,7 +141,7 @@ namespace RibbonTests.Icons
         Stretch = System.Windows.Media.Stretch.None;
         // The ancestry check must wait for Loaded, because Parent and the visual tree are not yet
         // set up when the constructor runs.
-        this.Loaded += ClipboardIcon_Loaded;
+        this.Loaded += GoToIcon_Loaded;
     }
 
     /// <summary>
@@ -150,7 +150,7 @@ namespace RibbonTests.Icons
     /// preferred over the visual parent because quick-access copies can sit outside the ribbon's
     /// visual tree.
     /// </summary>
-    private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+    private void GoToIcon_Loaded(object sender, RoutedEventArgs e)
     {
         try
         {

@@ -107,14 +107,14 @@ namespace RibbonTests.Icons
         public GotoCommentIcon()
         {
             this.Stretch = Stretch.None;
-            this.Loaded += ClipboardIcon_Loaded;
+            this.Loaded += GotoCommentIcon_Loaded;
         }
         /// <summary>
         /// Same 12-step ancestor walk as FontGroupIcon. A return inside the lambda only skips the
         /// current iteration. A QuickAccessMenuItem sets IsParentQuickAccess and the walk keeps
         /// climbing. The first Ribbon found is bound once, guarded by IsBound.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void GotoCommentIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -139,14 +139,14 @@ namespace RibbonTests.Icons
     { 
         Stretch = System.Windows.Media.Stretch.None;
         // The ancestry check is deferred to Loaded, when Parent and the visual tree are set up.
-        this.Loaded += ClipboardIcon_Loaded;
+        this.Loaded += HighlightIcon_Loaded;
     }
 
     /// <summary>
     /// Same ancestor walk as GoToIcon. On reaching the Ribbon it also binds SelectedColor to the
     /// main window's HighlightColorPicker, so the strip follows the chosen colour.
     /// </summary>
-    private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+    private void HighlightIcon_Loaded(object sender, RoutedEventArgs e)
     {
         try
         {

@@ -296,7 +296,7 @@ namespace RibbonTests.Icons
 		public IndentIcon()
 		{
 			Stretch = Stretch.None;
-			Loaded += ClipboardIcon_Loaded;
+			Loaded += IndentIcon_Loaded;
 		}
 
 		#endregion
@@ -307,7 +307,7 @@ namespace RibbonTests.Icons
 		/// item and binding to the owning Ribbon. The loop cannot break early, so later iterations
 		/// return at once once a result is reached.
 		/// </summary>
-		private void ClipboardIcon_Loaded(object? sender, RoutedEventArgs e)
+		private void IndentIcon_Loaded(object? sender, RoutedEventArgs e)
 		{
 			try
 			{

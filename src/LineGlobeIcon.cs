@@ -18,14 +18,14 @@ namespace RibbonTests.Icons{
             // With no stretch the square keeps exactly IconSize per side instead of being resized
             // by layout.
             Stretch = Stretch.None;
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += LineGlobeIcon_Loaded;
         }
 
         /// <summary>
         /// Walks up at most 12 ancestors to find out whether the icon is inside a
         /// QuickAccessMenuItem and to bind to the owning Ribbon.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e) {
+        private void LineGlobeIcon_Loaded(object sender, RoutedEventArgs e) {
             try {
                 var parent = Parent;
                 var success = false;

@@ -62,14 +62,14 @@ namespace RibbonTests.Icons
             // With Stretch None, the IconSize square is drawn at its own size instead of being
             // scaled to the layout slot.
             this.Stretch = System.Windows.Media.Stretch.None;
-            this.Loaded += ClipboardIcon_Loaded;
+            this.Loaded += LinksIcon_Loaded;
         }
 
         /// <summary>
         /// On load, the icon walks up its parents to find out whether it sits in the quick access
         /// toolbar and to bind to the owning Ribbon's toolbar position.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        private void LinksIcon_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             try
             {

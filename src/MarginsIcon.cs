@@ -124,7 +124,7 @@ namespace RibbonTests.Icons
             // Stretch is None so the Shape does not rescale the square returned by
             // DefiningGeometry. Sizing comes from IconSize and the Uniform DrawingBrush.
             Stretch = Stretch.None;
-            this.Loaded += ClipboardIcon_Loaded;
+            this.Loaded += MarginsIcon_Loaded;
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace RibbonTests.Icons
         /// ShowQuickAccessToolBarAboveRibbon setting. Any exception during the walk falls back to
         /// treating the icon as not in the quick-access menu.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void MarginsIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -105,7 +105,7 @@ namespace RibbonTests.Icons
             // Stretch.None keeps the geometry at its defined size instead of scaling it to the
             // layout slot.
             this.Stretch = Stretch.None;
-            this.Loaded += ClipboardIcon_Loaded;
+            this.Loaded += NewIcon_Loaded;
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace RibbonTests.Icons
         /// marks the icon as quick-access; meeting a Ribbon binds IsQuickAccessAbove to that
         /// ribbon's ShowQuickAccessToolBarAboveRibbon so the icon redraws when the toolbar moves.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void NewIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -92,10 +92,10 @@ namespace RibbonTests.Icons
             Stretch = Stretch.None;
             // Loaded can fire again when the icon is re-parented, for example when it is copied
             // into the quick-access toolbar. On each firing the walk is repeated.
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += OpenIcon_Loaded;
         }
 
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void OpenIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -65,14 +65,14 @@ namespace RibbonTests.Icons
             // Stretch.None keeps the returned rectangle at IconSize by IconSize, so the
             // coordinates below map one to one onto device-independent pixels.
             Stretch = Stretch.None;
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += PageSizeIcon_Loaded;
         }
 
         /// <summary>
         /// Walks up to twelve ancestors once the element is loaded, because Parent and the visual
         /// tree are not yet set in the constructor.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void PageSizeIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

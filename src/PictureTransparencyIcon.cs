@@ -62,7 +62,7 @@ namespace RibbonTests.Icons
 
             // The parent chain is only available once the element is loaded, so the quick access
             // detection runs here and not in the constructor.
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += PictureTransparencyIcon_Loaded;
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace RibbonTests.Icons
         /// ShowQuickAccessToolBarAboveRibbon when a Ribbon is met. Any exception leaves
         /// IsParentQuickAccess false.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void PictureTransparencyIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

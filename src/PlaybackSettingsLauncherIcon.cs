@@ -156,14 +156,14 @@ namespace RibbonTests.Icons
             this.Stretch = Stretch.None;
             // The parent chain exists only after the element enters the tree, so the ancestor
             // search is done on Loaded and not in the constructor.
-            this.Loaded += this.ClipboardIcon_Loaded;
+            this.Loaded += this.PlaybackSettingsLauncherIcon_Loaded;
         }
 
         #endregion
 
         #region Methods
 
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void PlaybackSettingsLauncherIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -92,7 +92,7 @@ namespace RibbonTests.Icons {
             // Stretch.None keeps the icon at its pixel coordinates instead of scaling to the
             // available space.
             Stretch = Stretch.None;
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += PrinterIcon_Loaded;
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace RibbonTests.Icons {
         /// sitting in the quick access toolbar; reaching the Ribbon binds IsQuickAccessAbove to the
         /// ribbon's ShowQuickAccessToolBarAboveRibbon so the colour follows that setting.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e) {
+        private void PrinterIcon_Loaded(object sender, RoutedEventArgs e) {
             try {
                 // Starts from the logical parent and steps through Control and Grid parents
                 // logically, falling back to the visual parent for other elements.

@@ -50,14 +50,14 @@ namespace RibbonTests.Icons
             // the brush in Fill.
             Stretch = Stretch.None;
 
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += ProtectIcon_Loaded;
         }
 
         /// <summary>
         /// Walks up at most 12 ancestors from the logical Parent, looking for a QuickAccessMenuItem
         /// and for the Ribbon whose toolbar position is bound in.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void ProtectIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

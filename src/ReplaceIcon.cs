@@ -117,10 +117,10 @@ namespace RibbonTests.Icons
         {
             // Stretch.None keeps the returned square from being scaled to the element's size.
             Stretch = Stretch.None;
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += ReplaceIcon_Loaded;
         }
 
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void ReplaceIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -75,7 +75,7 @@ namespace RibbonTests.Icons
 			// Stretch.None keeps the fixed 16 or 32 unit coordinates from being scaled to the
 			// element size.
 			Stretch = Stretch.None;
-			Loaded += ClipboardIcon_Loaded;
+			Loaded += ResetImageIcon_Loaded;
 		}
 
 		/// <summary>
@@ -83,7 +83,7 @@ namespace RibbonTests.Icons
 		/// Parent is tried first and the visual parent used as the fallback, because the icon may
 		/// sit in templates where only one of the two is set.
 		/// </summary>
-		private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+		private void ResetImageIcon_Loaded(object sender, RoutedEventArgs e)
 		{
 			try
 			{

@@ -97,7 +97,7 @@ namespace RibbonTests.Icons
         {
             // Keeps the returned IconSize square, and so the glyph, at its natural size.
             Stretch = Stretch.None;
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += RibbonTextAlignment_Loaded;
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace RibbonTests.Icons
         /// IsQuickAccessAbove to the first Ribbon found. Loaded can fire again after reparenting,
         /// and the walk repeats.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void RibbonTextAlignment_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

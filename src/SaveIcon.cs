@@ -165,7 +165,7 @@ namespace RibbonTests.Icons
             Stretch = Stretch.None;
             // The ancestor search waits for Loaded because the parents are not attached before
             // then.
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += SaveIcon_Loaded;
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace RibbonTests.Icons
         /// ShowQuickAccessToolBarAboveRibbon is then bound to IsQuickAccessAbove. Any exception
         /// clears IsParentQuickAccess.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void SaveIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -116,10 +116,10 @@ namespace RibbonTests.Icons
             // Stretch.None keeps the IconSize square at its own scale, so the pixel coordinates in
             // DefiningGeometry are drawn as they are.
             Stretch = Stretch.None;
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += SizeMoreOptionsIcon_Loaded;
         }
 
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void SizeMoreOptionsIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

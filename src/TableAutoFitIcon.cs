@@ -55,7 +55,7 @@ namespace RibbonTests.Icons
             Stretch = Stretch.None;
             // The tree walk waits for Loaded because Parent and the visual parents are not yet set
             // in the constructor.
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += TableAutoFitIcon_Loaded;
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace RibbonTests.Icons
         /// all 12 iterations always run. If any step throws, the icon is treated as not in the
         /// quick access toolbar.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void TableAutoFitIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

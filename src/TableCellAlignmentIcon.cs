@@ -160,7 +160,7 @@ namespace RibbonTests.Icons
 
 			// Quick-access detection and the Ribbon binding happen on Loaded, because the
 			// ancestors are only in place once the icon is in the tree.
-			this.Loaded += this.ClipboardIcon_Loaded;
+			this.Loaded += this.TableCellAlignmentIcon_Loaded;
 		}
 
 		/// <summary>
@@ -168,7 +168,7 @@ namespace RibbonTests.Icons
 		/// Parent, and anything else (or a failing step) through the visual parent. Any exception
 		/// leaves IsParentQuickAccess false.
 		/// </summary>
-		private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+		private void TableCellAlignmentIcon_Loaded(object sender, RoutedEventArgs e)
 		{
 			try
 			{

@@ -119,7 +119,7 @@ public class TableFillIcon : Shape, System.ComponentModel.INotifyPropertyChanged
 	{
 		Stretch = Stretch.None;
 
-		Loaded += ClipboardIcon_Loaded;
+		Loaded += TableFillIcon_Loaded;
 	}
 
 	/// <summary>
@@ -127,7 +127,7 @@ public class TableFillIcon : Shape, System.ComponentModel.INotifyPropertyChanged
 	/// IsParentQuickAccess; on reaching the Ribbon it binds IsQuickAccessAbove and SelectedColor
 	/// once, and IsBound blocks a second binding on reload.
 	/// </summary>
-	private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+	private void TableFillIcon_Loaded(object sender, RoutedEventArgs e)
 	{
 		try
 		{

@@ -174,7 +174,7 @@ namespace RibbonTests.Icons {
         /// </summary>
         public TableMergeSplitIcon() {
             this.Stretch = Stretch.None;
-            this.Loaded += ClipboardIcon_Loaded;
+            this.Loaded += TableMergeSplitIcon_Loaded;
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace RibbonTests.Icons {
         /// quick-access item, and binds IsQuickAccessAbove to the Ribbon's
         /// ShowQuickAccessToolBarAboveRibbon so the flat look follows that setting.
         /// </summary>
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e) {
+        private void TableMergeSplitIcon_Loaded(object sender, RoutedEventArgs e) {
             bool success = false;
             try {
                 // Starts from the logical Parent, which can be null for template-hosted content.

@@ -104,7 +104,7 @@ namespace RibbonTests.Icons
 		public TableModifyIcon()
 		{
 			Stretch = Stretch.None;
-			this.Loaded += ClipboardIcon_Loaded;
+			this.Loaded += TableModifyIcon_Loaded;
 		}
 
 		/// <summary>
@@ -112,7 +112,7 @@ namespace RibbonTests.Icons
 		/// exist only then. The search goes up at most 12 levels, preferring the logical Parent of
 		/// controls and grids and falling back to the visual tree.
 		/// </summary>
-		private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+		private void TableModifyIcon_Loaded(object sender, RoutedEventArgs e)
 		{
 			try
 			{

@@ -154,7 +154,7 @@ namespace RibbonTests.Icons
             // Stretch None keeps the drawn pixels at their layout coordinates instead of scaling
             // them to the control.
             Stretch = Stretch.None;
-            Loaded += new RoutedEventHandler(ClipboardIcon_Loaded);
+            Loaded += new RoutedEventHandler(TablePartSelectIcon_Loaded);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace RibbonTests.Icons
         /// quick-access item, and binds IsQuickAccessAbove to the first Ribbon found so the icon
         /// follows where the toolbar is shown.
         /// </summary>
-        void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        void TablePartSelectIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -111,10 +111,10 @@ namespace RibbonTests.Icons
             // Stretch None keeps the fixed pixel coordinates of the artwork from being scaled
             // along with the shape's size.
             this.Stretch = Stretch.None;
-            this.Loaded += ClipboardIcon_Loaded;
+            this.Loaded += TablePropertiesIcon_Loaded;
         }
 
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void TablePropertiesIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -152,10 +152,10 @@ namespace RibbonTests.Icons
 
             // The tree walk has to wait for Loaded, because before that Parent and the visual
             // parent are not yet set.
-            Loaded += ClipboardIcon_Loaded;
+            Loaded += TextTypeIcon_Loaded;
         }
 
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void TextTypeIcon_Loaded(object sender, RoutedEventArgs e)
         {
             // Starts from the logical parent. Quick-access copies sit inside a
             // QuickAccessMenuItem, which this walk looks for.

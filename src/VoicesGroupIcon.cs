@@ -107,10 +107,10 @@ namespace RibbonTests.Icons
             this.Stretch = Stretch.None;
 
             // Ancestors only exist once the element is in a tree, so the search waits for Loaded.
-            this.Loaded += ClipboardIcon_Loaded;
+            this.Loaded += VoicesGroupIcon_Loaded;
         }
 
-        private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+        private void VoicesGroupIcon_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

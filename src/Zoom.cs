@@ -217,7 +217,7 @@ namespace RibbonTests.Icons
       public Zoom()
       {
          Stretch = Stretch.None;
-         Loaded += ClipboardIcon_Loaded;
+         Loaded += Zoom_Loaded;
       }
 
       #region QuickAccessFill
@@ -274,7 +274,7 @@ namespace RibbonTests.Icons
       /// Walks up to 12 ancestors looking for a QuickAccessMenuItem or the Ribbon. If none is
       /// found, or any step throws, the icon is treated as outside the quick-access toolbar.
       /// </summary>
-      private void ClipboardIcon_Loaded(object sender, RoutedEventArgs e)
+      private void Zoom_Loaded(object sender, RoutedEventArgs e)
       {
          try
          {
