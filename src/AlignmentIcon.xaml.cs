@@ -15,13 +15,13 @@ namespace RibbonTests.Icons
 
         public static readonly DependencyProperty LineFillProperty =
             DependencyProperty.Register("LineFill", typeof(Brush), typeof(AlignmentIcon), new FrameworkPropertyMetadata(default, FrameworkPropertyMetadataOptions.AffectsRender,
-            ValueChanged2));
+            OnLineFillChanged));
 
         /// <summary>
         /// Changes to LineFill recompute VisualLineFill. A brush whose colour is exactly #FFFFFFFF
         /// gives white lines, and any other non-null brush, including gradients, gives black.
         /// </summary>
-        private static void ValueChanged2(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnLineFillChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Setting LineFill to null leaves VisualLineFill at its last value, but the change
             // notification is still raised.
@@ -41,17 +41,17 @@ namespace RibbonTests.Icons
 
         public static readonly DependencyProperty VisualLineFillProperty =
             DependencyProperty.Register("VisualLineFill", typeof(Brush), typeof(AlignmentIcon), new FrameworkPropertyMetadata(default, FrameworkPropertyMetadataOptions.AffectsRender,
-            ValueChanged3));
+            NotifyPropertyChanged));
 
 
         /// <summary>
-        /// Shares the ValueChanged3 callback with VisualLineFill, which raises PropertyChanged
-        /// with the name of the property that changed.
+        /// Shares the NotifyPropertyChanged callback with VisualLineFill, which raises
+        /// PropertyChanged with the name of the property that changed.
         /// </summary>
         public static readonly DependencyProperty AlignmentProperty =
-            DependencyProperty.Register(nameof(Alignment), typeof(TextAlignment), typeof(AlignmentIcon), new FrameworkPropertyMetadata(default(TextAlignment), FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3));
+            DependencyProperty.Register(nameof(Alignment), typeof(TextAlignment), typeof(AlignmentIcon), new FrameworkPropertyMetadata(default(TextAlignment), FrameworkPropertyMetadataOptions.AffectsRender, NotifyPropertyChanged));
 
-        private static void ValueChanged3(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void NotifyPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
             => ((AlignmentIcon)d).OnPropertyChanged(e.Property.Name);
 
         public AlignmentIcon()

@@ -16,7 +16,7 @@ namespace RibbonTests.Icons
 
         public static readonly DependencyProperty LineFillProperty =
             DependencyProperty.Register("LineFill", typeof(Brush), typeof(FontGroupIcon),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged2)
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, OnLineFillChanged)
             );
         public static readonly DependencyProperty IsLauncherProperty =
             DependencyProperty.Register("IsLauncher", typeof(bool), typeof(FontGroupIcon),
@@ -28,11 +28,11 @@ namespace RibbonTests.Icons
             );
         public static readonly DependencyProperty IsQuickAccessAboveProperty =
             DependencyProperty.Register("IsQuickAccessAbove", typeof(bool), typeof(FontGroupIcon),
-            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3)
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, OnQuickAccessPlacementChanged)
             );
         public static readonly DependencyProperty IsParentQuickAccessProperty =
             DependencyProperty.Register("IsParentQuickAccess", typeof(bool), typeof(FontGroupIcon),
-            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3)
+            new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, OnQuickAccessPlacementChanged)
             );
         public static readonly DependencyProperty IsBoundProperty =
             DependencyProperty.Register("IsBound", typeof(bool), typeof(FontGroupIcon),
@@ -44,7 +44,7 @@ namespace RibbonTests.Icons
             ((FontGroupIcon)d).InvalidateVisual();
             ((FontGroupIcon)d).OnPropertyChanged(e.Property.Name);
         }
-        private static void ValueChanged2(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnLineFillChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Only a pure white SolidColorBrush is kept as white. Every other brush, including
             // near-white and gradients, becomes black.
@@ -58,7 +58,7 @@ namespace RibbonTests.Icons
             }
             ((FontGroupIcon)d).OnPropertyChanged(e.Property.Name);
         }
-        private static void ValueChanged3(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnQuickAccessPlacementChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (((FontGroupIcon)d).IsParentQuickAccess)
             {
@@ -107,10 +107,10 @@ namespace RibbonTests.Icons
                                 p = VisualTreeHelper.GetParent(p);
                         }
                     });
-                    // The recolouring through ValueChanged3 happens only when the walk found a
-                    // QuickAccessMenuItem.
+                    // The recolouring through OnQuickAccessPlacementChanged happens only when the
+                    // walk found a QuickAccessMenuItem.
                     if (((FontGroupIcon)d).IsParentQuickAccess)
-                        FontGroupIcon.ValueChanged3(d, e);
+                        FontGroupIcon.OnQuickAccessPlacementChanged(d, e);
                 }
                 catch
                 {

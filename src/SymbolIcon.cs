@@ -24,7 +24,7 @@ namespace RibbonTests.Icons
             LineFillProperty = DependencyProperty.Register(nameof(LineFill), typeof(Brush),
                 typeof(SymbolIcon),
                 new FrameworkPropertyMetadata(
-                    null, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged2));
+                    null, FrameworkPropertyMetadataOptions.AffectsRender, OnLineFillChanged));
             // The value 1.0 (the default) selects the small glyph. Any other value selects the
             // large one, as DefiningGeometry compares against 1.0 exactly.
             IconSizeProperty = DependencyProperty.Register(nameof(IconSize), typeof(double),
@@ -41,10 +41,10 @@ namespace RibbonTests.Icons
             // meant to be assigned by hand once bound.
             IsQuickAccessAboveProperty = DependencyProperty.Register(nameof(IsQuickAccessAbove), typeof(bool),
                 typeof(SymbolIcon),
-                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3));
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, OnQuickAccessPlacementChanged));
             IsParentQuickAccessProperty = DependencyProperty.Register(nameof(IsParentQuickAccess), typeof(bool),
                 typeof(SymbolIcon),
-                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3));
+                new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.AffectsRender, OnQuickAccessPlacementChanged));
             // A dependency property used as a once-only flag. After the ribbon binding is made,
             // later Loaded events stop walking the tree.
             IsBoundProperty = DependencyProperty.Register(nameof(IsBound), typeof(bool),
@@ -214,7 +214,7 @@ namespace RibbonTests.Icons
         /// Fill is cleared first so that the local value set next replaces any earlier one. Only a
         /// white SolidColorBrush gives white; any other brush gives black.
         /// </summary>
-        private static void ValueChanged2(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnLineFillChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (e.NewValue != null)
             {
@@ -228,7 +228,7 @@ namespace RibbonTests.Icons
             ((SymbolIcon)d).OnPropertyChanged(e.Property.Name);
         }
 
-        private static void ValueChanged3(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnQuickAccessPlacementChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (((SymbolIcon)d).IsParentQuickAccess)
             {

@@ -13,11 +13,11 @@ namespace RibbonTests.Icons
       #region LineFill
 
       /// <summary>
-      /// A change goes through ValueChanged, which rebuilds the Fill brush. A null new value skips
-      /// the rebuild and only invalidates.
+      /// A change goes through OnBrushChanged, which rebuilds the Fill brush. A null new value
+      /// skips the rebuild and only invalidates.
       /// </summary>
       public static readonly DependencyProperty LineBrushProperty =
-          DependencyProperty.Register(nameof(LineBrush), typeof(Brush), typeof(Zoom), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged));
+          DependencyProperty.Register(nameof(LineBrush), typeof(Brush), typeof(Zoom), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, OnBrushChanged));
 
       public Brush LineBrush
       {
@@ -26,7 +26,7 @@ namespace RibbonTests.Icons
       }
 
       public static readonly DependencyProperty LineFillProperty =
-          DependencyProperty.Register(nameof(LineFill), typeof(Brush), typeof(Zoom), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged));
+          DependencyProperty.Register(nameof(LineFill), typeof(Brush), typeof(Zoom), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, OnBrushChanged));
 
       public Brush LineFill
       {
@@ -88,7 +88,7 @@ namespace RibbonTests.Icons
       /// Clearing Fill first means it falls back to any style or inherited value. If there is none,
       /// a fresh DrawingBrush is created instead of changing a shared one.
       /// </summary>
-      private static void ValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+      private static void OnBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
       {
          if (e.NewValue != null)
          {
@@ -358,7 +358,7 @@ namespace RibbonTests.Icons
 
       /// <summary>
       /// This variant climbs only the visual tree. It binds to the ribbon without setting IsBound,
-      /// then rebuilds Fill in the same way as ValueChanged.
+      /// then rebuilds Fill in the same way as OnBrushChanged.
       /// </summary>
       private static void OnQuickAccessStateChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
       {

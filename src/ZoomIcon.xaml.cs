@@ -10,37 +10,37 @@ namespace RibbonTests.Icons
         public static readonly DependencyProperty LineBrushProperty =
             DependencyProperty.Register("LineBrush", typeof(Brush), typeof(ZoomIcon),
                 new FrameworkPropertyMetadata(default,
-                    FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged));
+                    FrameworkPropertyMetadataOptions.AffectsRender, OnLineBrushChanged));
 
         // Using a DependencyProperty as the backing store for LineFill.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty LineFillProperty =
             DependencyProperty.Register("LineFill", typeof(Brush), typeof(ZoomIcon),
                 new FrameworkPropertyMetadata(default,
-                    FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged2));
+                    FrameworkPropertyMetadataOptions.AffectsRender, OnLineFillChanged));
 
         // Using a DependencyProperty as the backing store for VisualLineBrush.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty VisualLineBrushProperty =
             DependencyProperty.Register("VisualLineBrush", typeof(Brush), typeof(ZoomIcon),
                 new FrameworkPropertyMetadata(default,
-                    FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3));
+                    FrameworkPropertyMetadataOptions.AffectsRender, NotifyPropertyChanged));
 
         // Using a DependencyProperty as the backing store for VisualLineFill.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty VisualLineFillProperty =
             DependencyProperty.Register("VisualLineFill", typeof(Brush), typeof(ZoomIcon),
                 new FrameworkPropertyMetadata(default,
-                    FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3));
+                    FrameworkPropertyMetadataOptions.AffectsRender, NotifyPropertyChanged));
 
         // Using a DependencyProperty as the backing store for GlassRadius.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty GlassRadiusProperty =
             DependencyProperty.Register("GlassRadius", typeof(double), typeof(ZoomIcon),
                 new FrameworkPropertyMetadata((double)3,
-                    FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3));
+                    FrameworkPropertyMetadataOptions.AffectsRender, NotifyPropertyChanged));
 
         // Using a DependencyProperty as the backing store for Direction.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty DirectionProperty =
             DependencyProperty.Register("Direction", typeof(FlowDirection), typeof(ZoomIcon),
                 new FrameworkPropertyMetadata((FlowDirection)FlowDirection.LeftToRight,
-                    FrameworkPropertyMetadataOptions.AffectsRender, ValueChanged3));
+                    FrameworkPropertyMetadataOptions.AffectsRender, NotifyPropertyChanged));
 
         /// <summary>
         /// InitializeComponent loads the XAML part of this Grid, named "Parent", and must run
@@ -63,7 +63,7 @@ namespace RibbonTests.Icons
         /// Runs when LineBrush changes and maps it to VisualLineBrush: black stays black, and every
         /// other colour becomes white.
         /// </summary>
-        private static void ValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnLineBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // If the new value is null, VisualLineBrush keeps its last value, but the notification
             // below is still raised.
@@ -81,10 +81,10 @@ namespace RibbonTests.Icons
         }
 
         /// <summary>
-        /// This mirrors ValueChanged for LineFill with the test reversed: white stays white, and
-        /// every other colour becomes black.
+        /// This mirrors OnLineBrushChanged for LineFill with the test reversed: white stays white,
+        /// and every other colour becomes black.
         /// </summary>
-        private static void ValueChanged2(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnLineFillChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (e.NewValue != null)
             {
@@ -100,9 +100,9 @@ namespace RibbonTests.Icons
         }
         /// <summary>
         /// This callback only notifies. Clearing and then setting a visual brush from the callbacks
-        /// above can raise it up to twice before ValueChanged or ValueChanged2 fires.
+        /// above can raise it up to twice before OnLineBrushChanged or OnLineFillChanged fires.
         /// </summary>
-        private static void ValueChanged3(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void NotifyPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             (d as ZoomIcon).OnPropertyChanged(e.Property.Name);
         }
