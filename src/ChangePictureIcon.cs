@@ -256,7 +256,7 @@ namespace RibbonTests.Icons
             get
             {
                 DrawingGroup drawingGroup = new DrawingGroup();
-                Pen pen = new Pen((Brush)null, 0);
+                Pen pen = new Pen(null, 0);
 
                 // Every coordinate has a 16 pixel form and a 32 pixel form. Any IconSize other
                 // than exactly 16 gets the 32 pixel set, so 24 draws the large icon without

@@ -317,7 +317,7 @@ namespace RibbonTests.Icons
 
                 // The returned geometry is only the IconSize square that the Fill brush paints
                 // into. For example, size 16 gives a 16 by 16 square.
-                return new RectangleGeometry(new Rect(0.0, 0.0, (double)IconSize, (double)IconSize));
+                return new RectangleGeometry(new Rect(0.0, 0.0, IconSize, IconSize));
             }
         }
     }

@@ -42,7 +42,7 @@ namespace RibbonTests.Icons
         /// </summary>
         public static readonly DependencyProperty LineFillProperty =
             DependencyProperty.Register("LineFill", typeof(Brush), typeof(ExportIcon),
-                new FrameworkPropertyMetadata((Brush)null,
+                new FrameworkPropertyMetadata(null,
                     FrameworkPropertyMetadataOptions.AffectsRender, OnValueChanged));
 
         #endregion

@@ -419,7 +419,7 @@ namespace RibbonTests.Icons
 
                 // The strip fills the frame area, so its colour shows through the frame's open
                 // inner rectangle.
-                group.Children.Add(new GeometryDrawing(((Color)SelectedColor).ToBrush(), new Pen(null, 0), new PathGeometry(new List<PathFigure>()
+                group.Children.Add(new GeometryDrawing(SelectedColor.ToBrush(), new Pen(null, 0), new PathGeometry(new List<PathFigure>()
                 {
                     new PathFigure(new Point(0, IconSize == 16 ? 12 : 24), new List<PathSegment>()
                     {

@@ -529,7 +529,7 @@ namespace RibbonTests.Icons {
                     );
                 }
 
-                var brush = (DrawingBrush)null;
+                DrawingBrush brush = null;
                 if (!(Fill is DrawingBrush) || Fill.IsFrozen) {
                     brush = new DrawingBrush() {
                         Drawing = group,

@@ -39,7 +39,7 @@ namespace RibbonTests.Icons
         // Using a DependencyProperty as the backing store for Direction.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty DirectionProperty =
             DependencyProperty.Register("Direction", typeof(FlowDirection), typeof(ZoomIcon),
-                new FrameworkPropertyMetadata((FlowDirection)FlowDirection.LeftToRight,
+                new FrameworkPropertyMetadata(FlowDirection.LeftToRight,
                     FrameworkPropertyMetadataOptions.AffectsRender, NotifyPropertyChanged));
 
         /// <summary>
