@@ -286,30 +286,28 @@ namespace RibbonTests.Icons
                                 IconSize == 16 ? new Point(8, 3) : new Point(15, 5), IconSize == 16 ? new Point(10, 3) : new Point(18, 5), IconSize == 16 ? new Point(10, 5) : new Point(18, 8), IconSize == 16 ? new Point(4, 5) : new Point(7, 8)}, true) }, true) , new PathFigure(IconSize == 16 ? new Point(3, 6) : new Point(5, 8), new List<PathSegment> { new PolyLineSegment(new List<Point>{
                             }.Concat(IconSize == 16 ? new Point[]{ new Point(7, 6), new Point(7, 14), new Point(3, 14)}: new Point[]{ new Point(6, 8), new Point(6, 9), new Point(19, 9), new Point(19, 8), new Point(20, 8), new Point(20, 12), new Point(14, 12), new Point(14, 26), new Point(5, 26) }).ToList(), true) }, true), new PathFigure(IconSize == 16 ? new Point(9, 8) : new Point(16, 14), new List<PathSegment> { new PolyLineSegment(new List<Point>{
                             IconSize == 16 ? new Point(14, 8) : new Point(28, 14), IconSize == 16 ? new Point(14, 15) : new Point(28, 30), IconSize == 16 ? new Point(9, 15) : new Point(16, 30)}, true) }, true) };
-                    // d refers to the same list as l1, so removing from d also changes l1.
-                    List<PathFigure> d = l1;
                     // The simplified look needs both conditions: the toolbar sits above the ribbon
                     // and the icon is inside a quick access item.
                     if (IsQuickAccessAbove && IsParentQuickAccess)
                     {
                         // Drops the second figure of l1, leaving the clip outline and the inner
                         // sheet for the single-colour look.
-                        d.RemoveAt(1);
+                        l1.RemoveAt(1);
                         // f2 is merged into f1 so both outlines take QuickAccessFill; f2 itself is
                         // later drawn with no brush.
                         f1.AddRange(f2);
                         f1.Add(new PathFigure(IconSize == 16 ? new Point(3, 2) : new Point(6, 5), new List<PathSegment> { new PolyLineSegment(
                             new List<Point>{
                                 IconSize == 16 ? new Point(11, 2) : new Point(19, 5), IconSize == 16 ? new Point(11, 3) : new Point(19, 6), IconSize == 16 ? new Point(3, 3) : new Point(6, 6)}, true) }, true));
-                        // The remaining figures of d join l so they are painted with
-                        // QuickAccessFill; d is still drawn afterwards, but with a null brush.
-                        l.AddRange(d);
+                        // The remaining figures of l1 join l so they are painted with
+                        // QuickAccessFill; l1 is still drawn afterwards, but with a null brush.
+                        l.AddRange(l1);
                     }
 
                     dGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : "#FFde6c00".FromHexToBrush(), p, new PathGeometry(f1)));
                     // A white LineFill is replaced by DarkGray for the outline, so the outline
                     // does not vanish against a light background.
-                    dGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? null : "#FFf8db8f".FromHexToBrush(), p, new PathGeometry(f2))); dGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : color == Colors.White ? Brushes.DarkGray : LineFill, p, new PathGeometry(l))); dGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? null : LineFill2, p, new PathGeometry(d)));
+                    dGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? null : "#FFf8db8f".FromHexToBrush(), p, new PathGeometry(f2))); dGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : color == Colors.White ? Brushes.DarkGray : LineFill, p, new PathGeometry(l))); dGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? null : LineFill2, p, new PathGeometry(l1)));
 
                     // A Fill that is not an unfrozen DrawingBrush, null among them, gets a new
                     // DrawingBrush; otherwise the existing brush gets the new drawing.

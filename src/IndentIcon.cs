@@ -407,7 +407,6 @@ namespace RibbonTests.Icons
 				                                              new RectangleGeometry(new Rect(0,0, IconSize, IconSize)))
 				);
 
-				DrawingCollection dc = drawingGroup.Children;
 				// The same condition selects the arrow brush further down. Both must change
 				// together, or the quick-access colouring splits.
 				Brush foreground = IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill;
@@ -506,7 +505,7 @@ namespace RibbonTests.Icons
 				                                )
 				);
 
-				dc.Add(new GeometryDrawing(foreground, p, new PathGeometry(pathFigures)));
+				drawingGroup.Children.Add(new GeometryDrawing(foreground, p, new PathGeometry(pathFigures)));
 
 				// The arrow is a closed chevron with a shaft, centred on y = 7 in the 16 layout
 				// and about 15.5 in the 32 layout. It is drawn after the lines, so it paints on

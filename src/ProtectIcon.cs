@@ -343,8 +343,6 @@ namespace RibbonTests.Icons
                     }));
                 }
 
-                var backingGeometries = rootGeometries;
-
                 // Quick-access mode needs both flags true: the icon sits inside a
                 // QuickAccessMenuItem and the owning Ribbon shows its quick-access toolbar above
                 // the ribbon.
@@ -353,17 +351,17 @@ namespace RibbonTests.Icons
                     // In quick-access mode the inner shape is cut out of the outer one, so each
                     // pair becomes a single solid shape in QuickAccessFill. Index 0 is the page
                     // outline and 1 its inner area; 2 is the padlock outline and 3 its inner body.
-                    backingGeometries[0] = new CombinedGeometry(GeometryCombineMode.Exclude, backingGeometries[0], backingGeometries[1]);
-                    backingGeometries[2] = new CombinedGeometry(GeometryCombineMode.Exclude, backingGeometries[2], backingGeometries[3]);
+                    rootGeometries[0] = new CombinedGeometry(GeometryCombineMode.Exclude, rootGeometries[0], rootGeometries[1]);
+                    rootGeometries[2] = new CombinedGeometry(GeometryCombineMode.Exclude, rootGeometries[2], rootGeometries[3]);
                 }
-                backing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, new Pen(null, 0), backingGeometries[0]));
+                backing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, new Pen(null, 0), rootGeometries[0]));
                 // The inner shapes are drawn only outside quick-access mode, where they sit on top
                 // of the outlines in their own brushes.
                 if(!IsQuickAccessAbove || !IsParentQuickAccess)
-                backing.Children.Add(new GeometryDrawing(LineFill2, new Pen(null, 0), backingGeometries[1]));
-                backing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : "#FFDE6C00".FromHexToBrush(), new Pen(null, 0), backingGeometries[2]));
+                backing.Children.Add(new GeometryDrawing(LineFill2, new Pen(null, 0), rootGeometries[1]));
+                backing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : "#FFDE6C00".FromHexToBrush(), new Pen(null, 0), rootGeometries[2]));
                 if (!IsQuickAccessAbove || !IsParentQuickAccess)
-                    backing.Children.Add(new GeometryDrawing("#FFF8DB8F".FromHexToBrush(), new Pen(null, 0), backingGeometries[3]));
+                    backing.Children.Add(new GeometryDrawing("#FFF8DB8F".FromHexToBrush(), new Pen(null, 0), rootGeometries[3]));
 
                 DrawingBrush brush = null;
 

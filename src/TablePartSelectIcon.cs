@@ -405,12 +405,10 @@ namespace RibbonTests.Icons
 
                 Geometry r;
 
-                var offsetPanes = panes;
-
                 // In the quick-access-above mode the nine cell rectangles are cut out of the table
                 // background, so the single flat fill leaves the grid lines visible as gaps
                 // instead of needing a second colour.
-                if (IsQuickAccessAbove && IsParentQuickAccess) offsetPanes[0] = new CombinedGeometry(GeometryCombineMode.Exclude, offsetPanes[0], offsetPanes[1]);
+                if (IsQuickAccessAbove && IsParentQuickAccess) panes[0] = new CombinedGeometry(GeometryCombineMode.Exclude, panes[0], panes[1]);
 
                 geom.Children.Add(
                     new GeometryDrawing(
@@ -422,7 +420,7 @@ namespace RibbonTests.Icons
                                     QuickAccessFill :
                                     "#FF1E32FF".FromHexToBrush(), 
                             p, 
-                            offsetPanes[0]));
+                            panes[0]));
 
                 // The cell layer is skipped in flat mode, where the cells are already holes; in
                 // Table state the cells are drawn DodgerBlue to show the whole table highlighted.

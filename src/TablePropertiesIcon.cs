@@ -351,23 +351,22 @@ namespace RibbonTests.Icons
                 }, true) }, true));
                 geometries.Add(new PathGeometry(pF3));
                 #endregion
-                var geometriesF = geometries;
                 // The quick access outline form keeps only the first and last layers: the first
                 // path with the second and third layers cut out of it, leaving a hollow
                 // single-colour frame.
                 if (IsQuickAccessAbove && IsParentQuickAccess)
-                    geometriesF[0] = new CombinedGeometry(GeometryCombineMode.Exclude,
-                            new CombinedGeometry(GeometryCombineMode.Exclude, geometriesF[0], geometriesF[1]), geometriesF[2]);
+                    geometries[0] = new CombinedGeometry(GeometryCombineMode.Exclude,
+                            new CombinedGeometry(GeometryCombineMode.Exclude, geometries[0], geometries[1]), geometries[2]);
                 // The first layer uses QuickAccessFill only when the icon sits in a quick access
                 // item and that bar is shown above the ribbon; otherwise it uses LineFill.
-                drawingGroup.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess? QuickAccessFill : LineFill, pen, geometriesF[0]));
+                drawingGroup.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess? QuickAccessFill : LineFill, pen, geometries[0]));
                 // The second and third layers are drawn only in the normal form; in the outline
                 // form they exist only as the shapes cut out of the first layer.
-                if(!IsQuickAccessAbove || !IsParentQuickAccess) drawingGroup.Children.Add(new GeometryDrawing(ColorExtensions.FromHexToBrush("#FFC8C6C4"), pen, geometriesF[1]));
-                if (!IsQuickAccessAbove || !IsParentQuickAccess) drawingGroup.Children.Add(new GeometryDrawing(LineFill2, pen, geometriesF[2]));
+                if(!IsQuickAccessAbove || !IsParentQuickAccess) drawingGroup.Children.Add(new GeometryDrawing(ColorExtensions.FromHexToBrush("#FFC8C6C4"), pen, geometries[1]));
+                if (!IsQuickAccessAbove || !IsParentQuickAccess) drawingGroup.Children.Add(new GeometryDrawing(LineFill2, pen, geometries[2]));
                 // The last layer is a fixed blue in the normal form, so only LineFill, LineFill2
                 // and QuickAccessFill can be changed from outside.
-                drawingGroup.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess? QuickAccessFill : Brushes.DodgerBlue, pen, geometriesF[3]));
+                drawingGroup.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess? QuickAccessFill : Brushes.DodgerBlue, pen, geometries[3]));
 
                 DrawingBrush drawingBrush = null;
                 if (!(Fill is DrawingBrush) || Fill.IsFrozen)
