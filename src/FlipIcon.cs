@@ -61,8 +61,8 @@ namespace RibbonTests.Icons {
                     } else if (parent is Fluent.Ribbon && !IsBound) {
                         // Binding to the ribbon's own property lets the icon follow later moves of
                         // the toolbar above or below the ribbon without walking again.
-                        Binding quickAccessAboveStep1 = new Binding() { Source = parent, Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty) };
-                        SetBinding(IsQuickAccessAboveProperty, quickAccessAboveStep1);
+                        Binding quickAccessAboveBinding = new Binding() { Source = parent, Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty) };
+                        SetBinding(IsQuickAccessAboveProperty, quickAccessAboveBinding);
                         // IsBound guards against binding again on later passes and on later Loaded
                         // events, since Loaded can fire each time the element re-enters the tree.
                         IsBound = true;
@@ -237,8 +237,8 @@ namespace RibbonTests.Icons {
                     {
                         if (parent is Fluent.QuickAccessMenuItem) success = (d as FlipIcon).IsParentQuickAccess = true;
                         else if (parent is Fluent.Ribbon && !(d as FlipIcon).IsBound) {
-                            Binding quickAccessAboveStep1 = new Binding() { Source = parent, Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty) };
-                            (d as FlipIcon).SetBinding(IsQuickAccessAboveProperty, quickAccessAboveStep1);
+                            Binding quickAccessAboveBinding = new Binding() { Source = parent, Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty) };
+                            (d as FlipIcon).SetBinding(IsQuickAccessAboveProperty, quickAccessAboveBinding);
                         }
                         else if (x == Enumerable.Range(0, 12).Max() && !success) (d as FlipIcon).IsParentQuickAccess = false;
                         else parent = VisualTreeHelper.GetParent(parent);

@@ -53,8 +53,8 @@ namespace RibbonTests.Icons {
                             parent = VisualTreeHelper.GetParent(parent);
                         }
                     } else if (parent is Fluent.Ribbon && !IsBound) {
-                        Binding quickAccessAboveStep1 = new Binding() { Source = parent, Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty) };
-                        SetBinding(IsQuickAccessAboveProperty, quickAccessAboveStep1);
+                        Binding quickAccessAboveBinding = new Binding() { Source = parent, Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty) };
+                        SetBinding(IsQuickAccessAboveProperty, quickAccessAboveBinding);
                         // Set before leaving the branch so that later passes and later Loaded
                         // events do not bind again.
                         IsBound = true;
@@ -236,8 +236,8 @@ namespace RibbonTests.Icons {
                     {
                         if (parent is Fluent.QuickAccessMenuItem) success = (d as FontColorIcon).IsParentQuickAccess = true;
                         else if (parent is Fluent.Ribbon && !(d as FontColorIcon).IsBound) {
-                            Binding quickAccessAboveStep1 = new Binding() { Source = parent, Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty) };
-                            (d as FontColorIcon).SetBinding(IsQuickAccessAboveProperty, quickAccessAboveStep1);
+                            Binding quickAccessAboveBinding = new Binding() { Source = parent, Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty) };
+                            (d as FontColorIcon).SetBinding(IsQuickAccessAboveProperty, quickAccessAboveBinding);
                         }
                         else if (x == Enumerable.Range(0, 12).Max() && !success) (d as FontColorIcon).IsParentQuickAccess = false;
                         else parent = VisualTreeHelper.GetParent(parent);

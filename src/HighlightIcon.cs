@@ -193,12 +193,12 @@ namespace RibbonTests.Icons
                     // cast gives null and the outer catch clears IsParentQuickAccess.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        Binding src = new Binding
+                        Binding highlightColorBinding = new Binding
                         {
                             Source = (Application.Current.MainWindow as MainWindow).HighlightColorPicker,
                             Path = new PropertyPath(ColorGallery.SelectedColorProperty),
                         };
-                        this.SetBinding(HighlightIcon.SelectedColorProperty, src);
+                        this.SetBinding(HighlightIcon.SelectedColorProperty, highlightColorBinding);
                     });
                 }
                 else

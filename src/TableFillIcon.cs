@@ -171,13 +171,13 @@ public class TableFillIcon : Shape, System.ComponentModel.INotifyPropertyChanged
 					// is reset to false.
 					Application.Current.Dispatcher.Invoke(() =>
 					{
-						Binding dcBinding = new()
+						Binding fillColorBinding = new()
 						{
 							Source = (Application.Current.MainWindow as MainWindow).TableCellFillColorPicker,
 							Path = new PropertyPath(Fluent.ColorGallery.SelectedColorProperty)
 						};
 
-						SetBinding(SelectedColorProperty, dcBinding);
+						SetBinding(SelectedColorProperty, fillColorBinding);
 					});
 
 				}

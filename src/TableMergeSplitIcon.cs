@@ -118,9 +118,9 @@ namespace RibbonTests.Icons {
         /// PropertyChanged with the name of the property that changed.
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-            var clipIcon = (TableMergeSplitIcon)d;
-            clipIcon.InvalidateVisual();
-            clipIcon.OnPropertyChanged(e.Property.Name);
+            var icon = (TableMergeSplitIcon)d;
+            icon.InvalidateVisual();
+            icon.OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>

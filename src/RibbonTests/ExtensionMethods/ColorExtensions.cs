@@ -310,28 +310,28 @@ namespace RibbonTests.ExtensionMethods
         /// </summary>
         public static System.Drawing.Color EnumToDrawingColor(this System.Collections.Generic.IEnumerable<int> ColorValues)
         {
-            System.Drawing.Color ua;
+            System.Drawing.Color color;
             switch (ColorValues.Count())
             {
                 case 0:
                     throw new System.InvalidCastException("You need at least 1 item in the collection of integers.");
                 case 1:
-                    ua = System.Drawing.Color.FromArgb(ColorValues.First());
+                    color = System.Drawing.Color.FromArgb(ColorValues.First());
                     break;
                 case 2:
-                    ua = System.Drawing.Color.FromArgb(ColorValues.First(), System.Drawing.Color.FromArgb(ColorValues.Last()));
+                    color = System.Drawing.Color.FromArgb(ColorValues.First(), System.Drawing.Color.FromArgb(ColorValues.Last()));
                     break;
                 case 3:
-                    ua = System.Drawing.Color.FromArgb(ColorValues.First(), ColorValues.Skip(1).First(), ColorValues.Last());
+                    color = System.Drawing.Color.FromArgb(ColorValues.First(), ColorValues.Skip(1).First(), ColorValues.Last());
                     break;
                 case 4:
-                    ua = System.Drawing.Color.FromArgb(ColorValues.First(), ColorValues.Skip(1).First(), ColorValues.Skip(2).First(), ColorValues.Last());
+                    color = System.Drawing.Color.FromArgb(ColorValues.First(), ColorValues.Skip(1).First(), ColorValues.Skip(2).First(), ColorValues.Last());
                     break;
                 default:
                     throw new System.InvalidCastException("You cannot use more than 4 items in the collection of integers.");
             }
 
-            return ua;
+            return color;
         }
 
         /// <summary>
@@ -340,29 +340,29 @@ namespace RibbonTests.ExtensionMethods
         /// </summary>
         public static Color EnumToMediaColor(this System.Collections.Generic.IEnumerable<int> ColorValues)
         {
-            Color ua;
+            Color color;
             switch (ColorValues.Count())
             {
                 case 0:
                     throw new System.InvalidCastException("You need at least 1 item in the collection of integers.");
                 case 1:
-                    ua = System.Drawing.Color.FromArgb(ColorValues.First()).FromSystemDrawingColor();
+                    color = System.Drawing.Color.FromArgb(ColorValues.First()).FromSystemDrawingColor();
                     break;
                 case 2:
-                    ua = System.Drawing.Color.FromArgb(ColorValues.First(), System.Drawing.Color.FromArgb(ColorValues.Last())).FromSystemDrawingColor();
+                    color = System.Drawing.Color.FromArgb(ColorValues.First(), System.Drawing.Color.FromArgb(ColorValues.Last())).FromSystemDrawingColor();
                     break;
                 case 3:
                     // FromRgb sets alpha to 255.
-                    ua = Color.FromRgb((byte)ColorValues.First(), (byte)ColorValues.Skip(1).First(), (byte)ColorValues.Last());
+                    color = Color.FromRgb((byte)ColorValues.First(), (byte)ColorValues.Skip(1).First(), (byte)ColorValues.Last());
                     break;
                 case 4:
-                    ua = Color.FromArgb((byte)ColorValues.First(), (byte)ColorValues.Skip(1).First(), (byte)ColorValues.Skip(2).First(), (byte)ColorValues.Last());
+                    color = Color.FromArgb((byte)ColorValues.First(), (byte)ColorValues.Skip(1).First(), (byte)ColorValues.Skip(2).First(), (byte)ColorValues.Last());
                     break;
                 default:
                     throw new System.InvalidCastException("You cannot use more than 4 items in the collection of integers.");
             }
 
-            return ua;
+            return color;
         }
 
         public static SolidColorBrush ToSolidColorBrush(this System.Drawing.Color c, double opacity = 1)
