@@ -236,8 +236,8 @@ namespace RibbonTests.Icons
         {
             get
             {
-                var Svg = new Pen(null, 0);
-                var svg = new DrawingGroup();
+                var pen = new Pen(null, 0);
+                var drawingGroup = new DrawingGroup();
                 // The outer bubble outline is a closed polyline. At size 16 it runs from (0,0) to
                 // (14,0), down to y 10, and has a tail reaching (2,14).
                 var pathFigureCollection = new System.Collections.Generic.List<PathFigure>()
@@ -286,13 +286,13 @@ namespace RibbonTests.Icons
 
                 // The first drawing is either the ring in QuickAccessFill, or the solid outer
                 // bubble in LineFill.
-                svg.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : LineFill, Svg,
+                drawingGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : LineFill, pen,
                     new PathGeometry(pathFigureCollection)));
 
                 // In every other case, the inner bubble is painted over the solid one in
                 // LineFill2. The result is an outline in LineFill around a LineFill2 body.
                 if (!IsQuickAccessAbove || !IsParentQuickAccess)
-                    svg.Children.Add(new GeometryDrawing(LineFill2, Svg,
+                    drawingGroup.Children.Add(new GeometryDrawing(LineFill2, pen,
                         new PathGeometry(new System.Collections.Generic.List<PathFigure>() { pathFigure })));
 
                 // The picture reaches the screen through the Fill brush, not through the returned
@@ -301,7 +301,7 @@ namespace RibbonTests.Icons
                 if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     db = new DrawingBrush
                     {
-                        Drawing = svg,
+                        Drawing = drawingGroup,
                         Stretch = Stretch.None
                     };
                 else
@@ -309,7 +309,7 @@ namespace RibbonTests.Icons
                     // An existing unfrozen DrawingBrush in Fill has its Drawing replaced in place,
                     // so the brush object stays the same.
                     db = (DrawingBrush)GetValue(Shape.FillProperty);
-                    db.Drawing = svg;
+                    db.Drawing = drawingGroup;
                 }
                 // This assigns Fill from inside the geometry getter. The geometry is rebuilt
                 // whenever a registered property that affects rendering changes.

@@ -83,12 +83,12 @@ namespace RibbonTests.Icons
                             success = thisObject.IsParentQuickAccess = true;
                         else if (p is Fluent.Ribbon && !thisObject.IsBound)
                         {
-                            var Focus = new Binding
+                            var binding = new Binding
                             {
                                 Source = p,
                                 Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty)
                             };
-                            thisObject.SetBinding(IsQuickAccessAboveProperty, Focus);
+                            thisObject.SetBinding(IsQuickAccessAboveProperty, binding);
                         }
                         else if (x == Enumerable.Range(0, 12).Max() && !success)
                             thisObject.IsParentQuickAccess = false;
@@ -159,7 +159,7 @@ namespace RibbonTests.Icons
                     }
                     else if (p is Fluent.Ribbon && !IsBound)
                     {
-                        var Focus = new Binding
+                        var binding = new Binding
                         {
                             Source = p,
                             Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty)
@@ -168,7 +168,7 @@ namespace RibbonTests.Icons
                         // ShowQuickAccessToolBarAboveRibbon so the colour follows that setting.
                         // IsBound then stops a second binding from being made if Loaded fires
                         // again.
-                        SetBinding(IsQuickAccessAboveProperty, Focus);
+                        SetBinding(IsQuickAccessAboveProperty, binding);
                         IsBound = true;
                         success = true;
                     }

@@ -283,7 +283,7 @@ namespace RibbonTests.Icons
 
                 // Start X of the large figure. It must equal the long lines' left edge: 3 for Left
                 // and Right (lines 3..29), 2 for Center and Justify (lines 2..30).
-                var isBlue = this.Alignment == TextAlignment.Left || this.Alignment == TextAlignment.Right ? 3 : 2;
+                var startX = this.Alignment == TextAlignment.Left || this.Alignment == TextAlignment.Right ? 3 : 2;
                 // A transparent square covering the full icon sets the drawing's bounds. With
                 // Stretch.None, the lines then keep their offsets inside IconSize instead of being
                 // cropped to the painted content.
@@ -331,7 +331,7 @@ namespace RibbonTests.Icons
                         case TextAlignment.Left:
                             drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
                             {
-                                new PathFigure(new Point(isBlue,5),new List<PathSegment>
+                                new PathFigure(new Point(startX,5),new List<PathSegment>
                                 {
                                     new PolyLineSegment(new List<Point>
                                     {
@@ -369,7 +369,7 @@ namespace RibbonTests.Icons
                         case TextAlignment.Center:
                             drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
                             {
-                                new PathFigure(new Point(isBlue,5),new List<PathSegment>
+                                new PathFigure(new Point(startX,5),new List<PathSegment>
                                 {
                                     new PolyLineSegment(new List<Point>
                                     {
@@ -407,7 +407,7 @@ namespace RibbonTests.Icons
                         case TextAlignment.Right:
                             drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
                             {
-                                new PathFigure(new Point(isBlue,5),new List<PathSegment>
+                                new PathFigure(new Point(startX,5),new List<PathSegment>
                                 {
                                     new PolyLineSegment(new List<Point>
                                     {
@@ -445,7 +445,7 @@ namespace RibbonTests.Icons
                         default:
                             drawing.Children.Add(new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, new PathGeometry(new List<PathFigure>
                             {
-                                new PathFigure(new Point(isBlue,5),new List<PathSegment>
+                                new PathFigure(new Point(startX,5),new List<PathSegment>
                                 {
                                     new PolyLineSegment(new List<Point>
                                     {
