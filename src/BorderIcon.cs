@@ -87,10 +87,10 @@ namespace RibbonTests.Icons
         /// </summary>
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var q = (BorderIcon)d;
-            q.InvalidateVisual();
+            var icon = (BorderIcon)d;
+            icon.InvalidateVisual();
 
-            q.OnPropertyChanged(e.Property.Name);
+            icon.OnPropertyChanged(e.Property.Name);
         }
 
         /// <summary>
@@ -101,10 +101,10 @@ namespace RibbonTests.Icons
         {
             if (e.NewValue != null)
             {
-                var q = (BorderIcon)d;
+                var icon = (BorderIcon)d;
                 try
                 {
-                    var parent = VisualTreeHelper.GetParent(q);
+                    var parent = VisualTreeHelper.GetParent(icon);
                     var success = false;
                     // There are 12 iterations, matching the Loaded walk. A matched
                     // QuickAccessMenuItem or Ribbon does not advance parent, so later iterations
@@ -113,9 +113,9 @@ namespace RibbonTests.Icons
                     {
                         if (parent is QuickAccessMenuItem)
                         {
-                            success = q.IsParentQuickAccess = true;
+                            success = icon.IsParentQuickAccess = true;
                         }
-                        else if (parent is Ribbon && !q.IsBound)
+                        else if (parent is Ribbon && !icon.IsBound)
                         {
                             // This branch does not set IsBound. As long as parent stays on the
                             // Ribbon, the binding is applied again on each remaining iteration.
@@ -124,11 +124,11 @@ namespace RibbonTests.Icons
                                 Source = parent,
                                 Path = new PropertyPath(Ribbon.ShowQuickAccessToolBarAboveRibbonProperty)
                             };
-                            q.SetBinding(IsQuickAccessAboveProperty, bind);
+                            icon.SetBinding(IsQuickAccessAboveProperty, bind);
                         }
                         else if (x == Enumerable.Range(0, 12).Max() && !success)
                         {
-                            q.IsParentQuickAccess = false;
+                            icon.IsParentQuickAccess = false;
                         }
                         else
                         {
@@ -138,7 +138,7 @@ namespace RibbonTests.Icons
                 }
                 catch
                 {
-                    q.IsParentQuickAccess = false;
+                    icon.IsParentQuickAccess = false;
                 }
             }
         }

@@ -89,8 +89,8 @@ namespace RibbonTests.Icons
                         if (p is Fluent.QuickAccessMenuItem) { success = (d as DeleteCommentIcon).IsParentQuickAccess = true; }
                         else if (p is Fluent.Ribbon && !(d as DeleteCommentIcon).IsBound)
                         {
-                            System.Windows.Data.Binding v = new(){ Source = p, Path = new(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty) };
-                            (d as DeleteCommentIcon).SetBinding(IsQuickAccessAboveProperty, v);
+                            System.Windows.Data.Binding binding = new(){ Source = p, Path = new(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty) };
+                            (d as DeleteCommentIcon).SetBinding(IsQuickAccessAboveProperty, binding);
                         }
                         else if (x == Enumerable.Range(0, 12).Max() && !success) { (d as DeleteCommentIcon).IsParentQuickAccess = false; }
                         else { p = VisualTreeHelper.GetParent(p); }

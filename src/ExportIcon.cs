@@ -255,12 +255,12 @@ namespace RibbonTests.Icons
                     }
                     else if (p is Fluent.Ribbon && !IsBound)
                     {
-                        var re = new System.Windows.Data.Binding();
-                        re.Source = p;
-                        re.Path =
+                        var binding = new System.Windows.Data.Binding();
+                        binding.Source = p;
+                        binding.Path =
                             new PropertyPath(Fluent.Ribbon.
                                 ShowQuickAccessToolBarAboveRibbonProperty);
-                        this.SetBinding(IsQuickAccessAboveProperty, re);
+                        this.SetBinding(IsQuickAccessAboveProperty, binding);
                         IsBound = true;
                         success = true;
                     }

@@ -155,12 +155,12 @@ namespace RibbonTests.Icons
                     if (p is Fluent.QuickAccessMenuItem) { success = IsParentQuickAccess = true; try { if (p is Control) { p = ((Control)(p)).Parent; } else if (p is Grid) { p = ((Grid)(p)).Parent; } else { p = VisualTreeHelper.GetParent(p); } } catch { p = VisualTreeHelper.GetParent(p); } }
                     else if (p is Fluent.Ribbon && IsBound != true)
                     {
-                        Binding by = new Binding();
-                        by.Source = p;
-                        by.Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty);
+                        Binding binding = new Binding();
+                        binding.Source = p;
+                        binding.Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty);
                         // IsQuickAccessAbove now follows the Ribbon's
                         // ShowQuickAccessToolBarAboveRibbon for as long as the binding stays.
-                        this.SetBinding(IsQuickAccessAboveProperty, by);
+                        this.SetBinding(IsQuickAccessAboveProperty, binding);
                         // IsBound is set straight after binding, so later iterations and later
                         // Loaded events stop at the check below instead of binding again.
                         IsBound = true;

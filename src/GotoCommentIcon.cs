@@ -125,13 +125,13 @@ namespace RibbonTests.Icons
                     if (p is Fluent.QuickAccessMenuItem) { success = IsParentQuickAccess = true; try { if (p is Control) { p = ((Control)(p)).Parent; } else if (p is Grid) { p = ((Grid)(p)).Parent; } else { p = VisualTreeHelper.GetParent(p); } } catch { p = VisualTreeHelper.GetParent(p); } }
                     else if (p is Fluent.Ribbon && IsBound != true)
                     {
-                        Binding by = new Binding();
-                        by.Source = p;
-                        by.Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty);
+                        Binding binding = new Binding();
+                        binding.Source = p;
+                        binding.Path = new PropertyPath(Fluent.Ribbon.ShowQuickAccessToolBarAboveRibbonProperty);
                         // Binding IsQuickAccessAbove to ShowQuickAccessToolBarAboveRibbon lets the
                         // icon redraw in the quick-access colours whenever the ribbon setting
                         // changes, because that property's callback invalidates the visual.
-                        this.SetBinding(IsQuickAccessAboveProperty, by);
+                        this.SetBinding(IsQuickAccessAboveProperty, binding);
                         IsBound = true;
                         success = true;
                     }

@@ -270,11 +270,11 @@ namespace RibbonTests.Icons
             {
                 var pen = new Pen(null, 0);
                 var drawingGroup = new DrawingGroup();
-                // z[0] is the full square, z[1] the outer page, z[2] the inner page and z[3] the
+                // Index 0 is the full square, 1 the outer page, 2 the inner page and 3 the
                 // margin outline. An IconSize of exactly 16 selects the small coordinates. Any
                 // other value selects the large ones, which reach x=28 and y=30, so they are laid
                 // out for a larger square whatever IconSize is.
-                var z = new List<Geometry>
+                var geometries = new List<Geometry>
                 {
                     new RectangleGeometry(new Rect(0, 0, IconSize, IconSize)),
                     new RectangleGeometry(IconSize == 16 ? new Rect(1, 0, 13, 16) : new Rect(5, 2, 23, 28)),
@@ -320,20 +320,20 @@ namespace RibbonTests.Icons
                 // leaving a frame one unit wide. For size 16, 1..14 minus 2..13 horizontally gives
                 // the frame, and the inner page is then not drawn.
                 if (IsQuickAccessAbove && IsParentQuickAccess)
-                    z[1] = new CombinedGeometry(GeometryCombineMode.Exclude, z[1], z[2]);
+                    geometries[1] = new CombinedGeometry(GeometryCombineMode.Exclude, geometries[1], geometries[2]);
 
                 // The square is painted fully transparent so the drawing's bounds always match the
                 // whole icon. Without it, Uniform stretch would fit only the page rectangles and
                 // shift or scale them.
-                drawingGroup.Children.Add(new GeometryDrawing("#00FFFFFF".FromHexToBrush(1), pen, z[0]));
+                drawingGroup.Children.Add(new GeometryDrawing("#00FFFFFF".FromHexToBrush(1), pen, geometries[0]));
                 drawingGroup.Children.Add(
-                   new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, z[1]));
+                   new GeometryDrawing(IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : LineFill, pen, geometries[1]));
                 // The inner page only gets its own fill in the normal mode. In the plain mode it
-                // is already a hole in z[1].
+                // is already a hole in geometries[1].
                 if (!IsQuickAccessAbove || !IsParentQuickAccess)
-                    drawingGroup.Children.Add(new GeometryDrawing(LineFill2, pen, z[2]));
+                    drawingGroup.Children.Add(new GeometryDrawing(LineFill2, pen, geometries[2]));
                 drawingGroup.Children.Add(new GeometryDrawing(
-                    IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : System.Windows.Media.Brushes.DodgerBlue, pen, z[3]));
+                    IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : System.Windows.Media.Brushes.DodgerBlue, pen, geometries[3]));
 
                 // A Fill that is already an unfrozen DrawingBrush is reused; any other Fill is
                 // replaced by a new brush. Reusing it keeps any properties set on the existing
@@ -348,7 +348,7 @@ namespace RibbonTests.Icons
                 }
                 SetValue(System.Windows.Shapes.Shape.FillProperty, drawingBrush);
 
-                return z[0];
+                return geometries[0];
             }
         }
     }

@@ -201,11 +201,11 @@ namespace RibbonTests.Icons
         {
             get
             {
-                var gg = new DrawingGroup();
+                var drawingGroup = new DrawingGroup();
                 // The transparent square spans the full icon. With Stretch.None, the brush's
                 // content bounds therefore always equal the square, and the parts keep their
                 // positions even when some are left out.
-                gg.Children.Add(new GeometryDrawing("#00FFFFFF".FromHexToBrush(), new Pen(null, 0),
+                drawingGroup.Children.Add(new GeometryDrawing("#00FFFFFF".FromHexToBrush(), new Pen(null, 0),
                     new RectangleGeometry(new Rect(0, 0, IconSize, IconSize))));
                 // g[0] holds the outer table outline and the top band with its arrow, g[1] holds
                 // the lower table grid, and g[2] holds the divider bar. Each point has a small
@@ -278,14 +278,14 @@ namespace RibbonTests.Icons
 
                 // The main shape uses QuickAccessFill only in that one case. Everywhere else it
                 // uses LineFill.
-                gg.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : LineFill,
+                drawingGroup.Children.Add(new GeometryDrawing((IsQuickAccessAbove && IsParentQuickAccess) ? QuickAccessFill : LineFill,
                     new Pen(null, 0), g[0]));
                 // The grid and the divider are drawn separately only in the multi-colour look. The
                 // divider uses a fixed grey.
                 if (!IsQuickAccessAbove || !IsParentQuickAccess)
-                    gg.Children.Add(new GeometryDrawing(LineFill2, new Pen(null, 0), g[1]));
+                    drawingGroup.Children.Add(new GeometryDrawing(LineFill2, new Pen(null, 0), g[1]));
                 if (!IsQuickAccessAbove || !IsParentQuickAccess)
-                    gg.Children.Add(new GeometryDrawing("#FFC8C6C4".FromHexToBrush(), new Pen(null, 0), g[2]));
+                    drawingGroup.Children.Add(new GeometryDrawing("#FFC8C6C4".FromHexToBrush(), new Pen(null, 0), g[2]));
                 DrawingBrush db = null;
                 // The first render creates the brush. Later renders reuse the existing one and
                 // only swap its drawing. Any Fill already set that is not an unfrozen
@@ -293,13 +293,13 @@ namespace RibbonTests.Icons
                 if (!(Fill is DrawingBrush) || Fill.IsFrozen)
                     db = new DrawingBrush()
                     {
-                        Drawing = gg,
+                        Drawing = drawingGroup,
                         Stretch = Stretch.None
                     };
                 else
                 {
                     db = (DrawingBrush)GetValue(FillProperty);
-                    db.Drawing = gg;
+                    db.Drawing = drawingGroup;
                 }
 
                 // This is written as a local value, so it overrides any Fill from a style or

@@ -1738,16 +1738,16 @@ namespace RibbonTests.Icons
 
 				// An unfrozen DrawingBrush in Fill is reused, with only its Drawing replaced; a
 				// Fill of any other brush type is replaced by a new brush.
-				DrawingBrush lbf = null;
-				if (!(Fill is DrawingBrush) || Fill.IsFrozen) lbf = new DrawingBrush { Drawing = drawing, Stretch = Stretch.None  };
+				DrawingBrush brush = null;
+				if (!(Fill is DrawingBrush) || Fill.IsFrozen) brush = new DrawingBrush { Drawing = drawing, Stretch = Stretch.None  };
 				else
 				{
-					lbf = (DrawingBrush)GetValue(FillProperty);
-					lbf.Drawing = drawing;
+					brush = (DrawingBrush)GetValue(FillProperty);
+					brush.Drawing = drawing;
 				}
 				// Setting Fill from inside the DefiningGeometry getter is what makes the drawing
 				// appear; removing this line leaves only the transparent square.
-				this.SetValue(Shape.FillProperty, (lbf));
+				this.SetValue(Shape.FillProperty, (brush));
 
 				// The returned shape is only the IconSize square; all visible drawing travels
 				// through Fill, so the geometry list never reaches layout or hit testing directly.
