@@ -125,16 +125,16 @@ namespace RibbonTests.Icons
 
 				DrawingGroup drawingGroup = new DrawingGroup();
 
-				DrawingGroup drawingGroup0 = new DrawingGroup();
+				DrawingGroup pageFillLayer = new DrawingGroup();
 				// Scales to 90% about (6.1818181818, 8), the centre of the 12.3636363636 by 16
 				// page. The white page is inset evenly over the dark one, which leaves a thin dark
 				// border, about 0.62 wide at the sides and 0.8 at top and bottom.
-				drawingGroup0.Transform = new ScaleTransform(0.9, 0.9, 6.1818181818, 8);
+				pageFillLayer.Transform = new ScaleTransform(0.9, 0.9, 6.1818181818, 8);
 
-				DrawingGroup drawingGroup0_0 = new DrawingGroup();
-				// Uses the same scale and centre as drawingGroup0, so this layer lines up exactly
+				DrawingGroup notchedTopLayer = new DrawingGroup();
+				// Uses the same scale and centre as pageFillLayer, so this layer lines up exactly
 				// with the white page beneath it.
-				drawingGroup0_0.Transform = new ScaleTransform(0.9, 0.9, 6.1818181818, 8);
+				notchedTopLayer.Transform = new ScaleTransform(0.9, 0.9, 6.1818181818, 8);
 
 				DrawingCollection dc;
 
@@ -174,7 +174,7 @@ namespace RibbonTests.Icons
 				// The white page plus a second figure, a narrow band around the fold. Where it
 				// overlaps the cut-corner edge, the fold line stays dark through the gap between
 				// the two figures.
-				drawingGroup0.Children.Add(new GeometryDrawing(Brushes.White, p, new PathGeometry(new List<PathFigure>()
+				pageFillLayer.Children.Add(new GeometryDrawing(Brushes.White, p, new PathGeometry(new List<PathFigure>()
 				                                                                                 {
 					                                                                                 new PathFigure(
 					                                                                                                P,
@@ -233,11 +233,11 @@ namespace RibbonTests.Icons
 				                                                                                )
 				                                )
 				              );
-				drawingGroup.Children.Add(drawingGroup0);
+				drawingGroup.Children.Add(pageFillLayer);
 				// The top layer is a white page with the folded corner cut out as a square notch
 				// at x = 8.2727272727 and y = 4.0909090909. It covers most of the layer below so
 				// that only the fold band and the border remain visible.
-				dc = drawingGroup0_0.Children;
+				dc = notchedTopLayer.Children;
 				dc.Add(new GeometryDrawing(Brushes.White, p, new PathGeometry(new List<PathFigure>()
 				                                                              {
 					                                                              new PathFigure(P,
@@ -254,7 +254,7 @@ namespace RibbonTests.Icons
 				                                                             )
 				                              )
 				      );
-				drawingGroup.Children.Add(drawingGroup0_0);
+				drawingGroup.Children.Add(notchedTopLayer);
 				DrawingBrush drawingBrush = null;
 				// First call creates the brush. Later calls reuse the one in Fill and replace only
 				// its Drawing; a Fill set from outside that is not an unfrozen DrawingBrush gets a

@@ -325,7 +325,7 @@ namespace RibbonTests.Icons
                 // takes the 32-pixel set, while the bounding square still uses IconSize itself.
                 // The SaveAs outline leaves a gap at the top right for the pencil. Save is a
                 // simple square with one cut corner.
-                var children0 = new List<PathFigure>()
+                var bodyFigures = new List<PathFigure>()
                 {
                     new PathFigure(
                         IconSize == 16.0 ? new Point(0, 0) : new Point(2, 2),
@@ -374,7 +374,7 @@ namespace RibbonTests.Icons
                 // This extra closed strip runs along the bottom-right edge. It exists only for
                 // SaveAs at exactly 32.0.
                 if (SaveType == SaveType.SaveAs && IconSize == 32.0)
-                    children0.Add(
+                    bodyFigures.Add(
                         new PathFigure(
                             new Point(29, 29),
                             new List<PathSegment>
@@ -571,7 +571,7 @@ namespace RibbonTests.Icons
                 // rule, so where these figures overlap the body they cut holes. The result is a
                 // one-colour glyph in QuickAccessFill.
                 if (IsQuickAccessAbove && IsParentQuickAccess && SaveType == SaveType.Save)
-                    children0.AddRange(new List<PathFigure> { drawerPath2, drawerPath3, drawerPath4 });
+                    bodyFigures.AddRange(new List<PathFigure> { drawerPath2, drawerPath3, drawerPath4 });
 
                 // This fully transparent square spans 0 to IconSize on both axes. A DrawingBrush
                 // sizes itself to its drawing's bounds, so without this square those bounds would
@@ -597,7 +597,7 @@ namespace RibbonTests.Icons
                     new GeometryDrawing(
                         IsQuickAccessAbove && IsParentQuickAccess ? QuickAccessFill : SaveType == SaveType.Save ? "#FF922e9b".FromHexToBrush(1.0) : LineFill,
                         new Pen(null, 0),
-                        new PathGeometry(children0)
+                        new PathGeometry(bodyFigures)
                     )
                 );
 
